@@ -119,7 +119,7 @@ namespace CostStandards.Client.Pages
 
 
         }
-        private async Task<IEnumerable<EmployeeInformation>> Search1(string value)
+        private async Task<IEnumerable<EmployeeInformation>> Search1(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
             {

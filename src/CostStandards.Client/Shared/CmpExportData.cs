@@ -24,7 +24,7 @@ using Newtonsoft.Json;
             __builder.AddAttribute(2, "Color", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::MudBlazor.Color>(global::MudBlazor.Color.Info));
             __builder.AddAttribute(3, "StartIcon", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.String>("<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 9h-4V3H9v6H5l7 7 7-7zM5 18v2h14v-2H5z\"/>"));
             __builder.AddAttribute(4, "OnClick", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Microsoft.AspNetCore.Components.EventCallback<global::Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, 
-                                                                                                                                       () => DownLoadFile(ExportService.ExportToExcel<T>(obj, type))
+                                                                                                                                       () => DownLoadFile(ExportService.ExportToExcel<T>(Data, FileName))
             )));
             __builder.AddAttribute(5, "Size", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::MudBlazor.Size>(global::MudBlazor.Size.Small));
             __builder.CloseComponent();
@@ -32,13 +32,13 @@ using Newtonsoft.Json;
         #pragma warning restore 1998
     
     [Parameter]
-    public List<T> obj { get; set; }
+    public List<T> Data { get; set; }
 
     private async Task DownLoadFile(byte[] bytes)
     {
         try
         {
-            await JSRuntime.InvokeVoidAsync("downloadFromByteArrayPdf", new { Base64String = bytes, FileName = "CostStandards-" + type.Replace(" ", ""), MimeType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet" });
+            await JSRuntime.InvokeVoidAsync("downloadFromByteArrayPdf", new { Base64String = bytes, FileName = "CostStandards-" + FileName.Replace(" ", ""), MimeType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet" });
         }
         catch (Exception ex)
         {
@@ -47,7 +47,7 @@ using Newtonsoft.Json;
     }
 
     [Inject] private IJSRuntime JSRuntime { get; set; }
-    [Parameter] public string type { get; set; } = "";
+    [Parameter] public string FileName { get; set; } = "";
     }
 }
 #pragma warning restore 1591

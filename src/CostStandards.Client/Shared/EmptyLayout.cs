@@ -55,7 +55,7 @@ using MudBlazor;
     {
         return new()
         {
-            Palette = new PaletteLight()
+            PaletteLight = new PaletteLight()
             {
                 Primary = "#000000",
                 Secondary = "#00529b",

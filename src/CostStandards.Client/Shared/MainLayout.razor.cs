@@ -115,7 +115,7 @@ namespace CostStandards.Client.Shared
             {
                 
 
-                Palette = new PaletteLight()
+                PaletteLight = new PaletteLight()
                 {
                     Primary = "#000000",  
                     Secondary = "#00529b", 

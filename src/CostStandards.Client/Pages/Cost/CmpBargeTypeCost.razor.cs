@@ -377,7 +377,7 @@ namespace CostStandards.Client.Pages.Cost
             DialogOptions options = new()
             {
                 CloseOnEscapeKey = false,
-                DisableBackdropClick = true,
+                BackdropClick = false,
                 NoHeader = false,
                 FullWidth = true,
                 MaxWidth = MaxWidth.ExtraLarge,

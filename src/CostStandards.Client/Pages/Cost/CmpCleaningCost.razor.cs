@@ -224,7 +224,7 @@ namespace CostStandards.Client.Pages.Cost
             var options = new DialogOptions
             {
                 CloseOnEscapeKey = false,
-                DisableBackdropClick = true,
+                BackdropClick = false,
                 NoHeader = false,
                 FullWidth = true,
                 MaxWidth = MaxWidth.Medium

@@ -77,14 +77,14 @@ namespace CostStandards.Client.Pages.Cost
             RenderSortableHeader(builder, 31, x => x.totalCostJOHUp, "Total Cost JOH Up");
             RenderSortableHeader(builder, 39, x => x.variableCostJOHUp, "Variable Cost JOH Up");
             builder.OpenComponent<MudTh>(47);
-            builder.AddAttribute(48, "Style", "background-color:" + Colors.BlueGrey.Lighten3 + ";");
+            builder.AddAttribute(48, "Style", "background-color:" + Colors.BlueGray.Lighten3 + ";");
             builder.CloseComponent();
         }
 
         private static void RenderSortableHeader(RenderTreeBuilder builder, int sequence, Func<EmptyProrationCost, object?> sortBy, string title)
         {
             builder.OpenComponent<MudTh>(sequence);
-            builder.AddAttribute(sequence + 1, "Style", "background-color:" + Colors.BlueGrey.Lighten3 + ";");
+            builder.AddAttribute(sequence + 1, "Style", "background-color:" + Colors.BlueGray.Lighten3 + ";");
             builder.AddAttribute(sequence + 2, "ChildContent", (RenderFragment)(th =>
             {
                 th.OpenComponent<MudTableSortLabel<EmptyProrationCost>>(sequence + 3);

@@ -1,5 +1,4 @@
 using MudBlazor;
-using CostStandards.Client.Reusable;
 using System.Linq.Expressions;
 using Newtonsoft.Json;
 using CostStandards.Client.Shared;
@@ -15,7 +14,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.Authorization;
 using System.Security.Claims;
 using Microsoft.AspNetCore.Authorization;
-using CostStandards.Client.Reusable.EditTableCollumn;
 using CostStandards.Client.Models.MasterData;
 using CostStandards.Client.Pages.Cost.DialogService;
 using CostStandards.Client.Services;
@@ -61,7 +59,7 @@ namespace CostStandards.Client.Pages.Cost
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             const string filterIcon = "<g><path d=\"M0,0h24 M24,24H0\" fill=\"none\"/><path d=\"M4.25,5.61C6.27,8.2,10,13,10,13v6c0,0.55,0.45,1,1,1h2c0.55,0,1-0.45,1-1v-6c0,0,3.72-4.8,5.74-7.39 C20.25,4.95,19.78,4,18.95,4H5.04C4.21,4,3.74,4.95,4.25,5.61z\"/><path d=\"M0,0h24v24H0V0z\" fill=\"none\"/></g>";
-            var headerStyle = "background-color:" + Colors.BlueGrey.Lighten3 + ";";
+            var headerStyle = "background-color:" + Colors.BlueGray.Lighten3 + ";";
 
             builder.AddMarkupContent(0, "<style>\r\n    .mud-table-root .mud-table-head {\r\n        background-color: #B0BEC5;\r\n    }\r\n</style>\r\n\r\n");
 
@@ -113,7 +111,7 @@ namespace CostStandards.Client.Pages.Cost
                             locationStackBuilder.AddAttribute(39, "Placeholder", "Location");
                             locationStackBuilder.AddAttribute(40, "SelectValueOnTab", true);
                             locationStackBuilder.AddAttribute(41, "Label", "Search location name");
-                            locationStackBuilder.AddAttribute(42, "SearchFunc", new Func<string, Task<IEnumerable<LocationCost>>>(SearchLocation));
+                            locationStackBuilder.AddAttribute(42, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<LocationCost>>>(SearchLocation));
                             locationStackBuilder.AddAttribute(43, "ToStringFunc", new Func<LocationCost, string>(e => e != null ? e.locationName ?? "" : null));
                             locationStackBuilder.AddAttribute(44, "Value", selectedLocation);
                             locationStackBuilder.AddAttribute(45, "ValueChanged", EventCallback.Factory.Create<LocationCost>(this, value => selectedLocation = value));
@@ -801,7 +799,7 @@ namespace CostStandards.Client.Pages.Cost
             return new string(a);
         }
 
-        private async Task<IEnumerable<LocationCost>> SearchLocation(string value)
+        private async Task<IEnumerable<LocationCost>> SearchLocation(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
             { return locationCosts.Where(x => x.year.ToString() == selectedYear).AsEnumerable(); }
@@ -924,7 +922,7 @@ namespace CostStandards.Client.Pages.Cost
             parameters.Add(x => x.locationList, missinglocations);
             parameters.Add(x => x.selectedYear, selectedYear);
 
-            var options = new DialogOptions { CloseOnEscapeKey = false, DisableBackdropClick = true, NoHeader = false, FullWidth = true, MaxWidth = MaxWidth.ExtraLarge };
+            var options = new DialogOptions { CloseOnEscapeKey = false, BackdropClick = false, NoHeader = false, FullWidth = true, MaxWidth = MaxWidth.ExtraLarge };
             var dialog = await DialogService.ShowAsync<CmpAddLocationCost>("Add new location cost", parameters, options);
 
             var result = await dialog.Result;

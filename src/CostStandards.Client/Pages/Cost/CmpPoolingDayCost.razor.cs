@@ -490,7 +490,7 @@ namespace CostStandards.Client.Pages.Cost
             DialogOptions options = new()
             {
                 CloseOnEscapeKey = false,
-                DisableBackdropClick = true,
+                BackdropClick = false,
                 NoHeader = false,
                 FullWidth = true,
                 MaxWidth = MaxWidth.ExtraLarge

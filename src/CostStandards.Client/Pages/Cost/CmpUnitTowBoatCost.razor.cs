@@ -188,7 +188,7 @@ public class CmpUnitTowBoatCost : ComponentBase
         {
             __builder.OpenComponent<CmpExportData<UnitTowBoatCost>>(99);
             __builder.AddAttribute(100, "FileName", "Unit Tow Boat Cost");
-            __builder.AddAttribute(101, "Items", filteredUnitTowBoatCosts);
+            __builder.AddAttribute(101, "Data", filteredUnitTowBoatCosts);
             __builder.CloseComponent();
         }
     }
@@ -320,7 +320,7 @@ public class CmpUnitTowBoatCost : ComponentBase
         var options = new DialogOptions()
         {
             CloseOnEscapeKey = false,
-            DisableBackdropClick = true,
+            BackdropClick = false,
             NoHeader = false,
             FullWidth = true,
             MaxWidth = MaxWidth.Medium,

@@ -1,12 +1,8 @@
 using CostStandards.Client.Models.MasterData;
 using CostStandards.Client.Services;
-using CostStandards.Client.Pages.Report;
 using CostStandards.Client.Shared;
 using CostStandards.Client.StateManagement;
-using CostStandards.Client.Utilities;
 using MudBlazor;
-using CostStandards.Client.Components;
-using CostStandards.Client.Services.Enums;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;

@@ -109,7 +109,7 @@ namespace CostStandards.Client.Pages.MasterData
                                 stack.AddAttribute(44, "Placeholder", "Location");
                                 stack.AddAttribute(45, "SelectValueOnTab", true);
                                 stack.AddAttribute(46, "Label", "Search Location name");
-                                stack.AddAttribute(47, "SearchFunc", new Func<string, Task<IEnumerable<Location>>>(SearchLocation));
+                                stack.AddAttribute(47, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Location>>>(SearchLocation));
                                 stack.AddAttribute(48, "ToStringFunc", new Func<Location, string>(e => e == null ? null : e.locationName ?? ""));
                                 stack.AddAttribute(49, "Value", selectedLocation);
                                 stack.AddAttribute(50, "ValueChanged", EventCallback.Factory.Create<Location>(this, value => selectedLocation = value));
@@ -489,7 +489,7 @@ namespace CostStandards.Client.Pages.MasterData
 
         }
 
-        private async Task<IEnumerable<Location>> SearchLocation(string value)
+        private async Task<IEnumerable<Location>> SearchLocation(string value, CancellationToken token)
         {
             // if text is null or empty, show complete list
             if (string.IsNullOrEmpty(value))

@@ -202,7 +202,7 @@ public class CmpAwaitPickUpDay : ComponentBase
     }
 
     private void AddLocationSearch(RenderTreeBuilder builder, string name,
-        Func<string, Task<IEnumerable<AwaitPickupDay>>> search, Func<AwaitPickupDay, string> toText,
+        Func<string, CancellationToken, Task<IEnumerable<AwaitPickupDay>>> search, Func<AwaitPickupDay, string> toText,
         AwaitPickupDay value, Action<AwaitPickupDay> setValue, Action filter)
     {
         builder.OpenComponent<MudAutocomplete<AwaitPickupDay>>(0);
@@ -376,7 +376,7 @@ public class CmpAwaitPickUpDay : ComponentBase
         StateHasChanged();
     }
 
-    private async Task<IEnumerable<AwaitPickupDay>> SearchOriginLocation(string value)
+    private async Task<IEnumerable<AwaitPickupDay>> SearchOriginLocation(string value, CancellationToken token)
     {
         if (string.IsNullOrEmpty(value))
         {
@@ -389,7 +389,7 @@ public class CmpAwaitPickUpDay : ComponentBase
             .Where(x => x.originLocation.Contains(value, StringComparison.InvariantCultureIgnoreCase));
     }
 
-    private async Task<IEnumerable<AwaitPickupDay>> SearchDestinationLocation(string value)
+    private async Task<IEnumerable<AwaitPickupDay>> SearchDestinationLocation(string value, CancellationToken token)
     {
         if (string.IsNullOrEmpty(value))
         {
@@ -551,7 +551,7 @@ public class CmpAwaitPickUpDay : ComponentBase
 
         var options = new DialogOptions
         {
-            CloseOnEscapeKey = false, DisableBackdropClick = true, NoHeader = false, FullWidth = true,
+            CloseOnEscapeKey = false, BackdropClick = false, NoHeader = false, FullWidth = true,
             MaxWidth = MaxWidth.Medium
         };
 

@@ -1,5 +1,3 @@
-using CostStandards.Client.Models.Code;
-using CostStandards.Client.Models.Common;
 using CostStandards.Client.Models.Cost;
 using CostStandards.Client.Models.Operational;
 using CostStandards.Client.Services;

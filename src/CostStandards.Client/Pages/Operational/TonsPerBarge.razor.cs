@@ -104,7 +104,7 @@ namespace CostStandards.Client.Pages.Operational
             StateHasChanged();
         }
 
-        private async Task<IEnumerable<TonsPerBarge>> SearchOriginLocation(string value)
+        private async Task<IEnumerable<TonsPerBarge>> SearchOriginLocation(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
             {
@@ -116,7 +116,7 @@ namespace CostStandards.Client.Pages.Operational
             return allTonsPerBarges.DistinctBy(x => x.originLocation).Where(x => x.originLocation.Contains(value, StringComparison.InvariantCultureIgnoreCase));
         }
 
-        private async Task<IEnumerable<TonsPerBarge>> SearchDestinationLocation(string value)
+        private async Task<IEnumerable<TonsPerBarge>> SearchDestinationLocation(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
             {
@@ -128,7 +128,7 @@ namespace CostStandards.Client.Pages.Operational
             return allTonsPerBarges.DistinctBy(x => x.destinationLocation).Where(x => x.destinationLocation.Contains(value, StringComparison.InvariantCultureIgnoreCase));
         }
 
-        private async Task<IEnumerable<TonsPerBarge>> SearchCommodity(string value)
+        private async Task<IEnumerable<TonsPerBarge>> SearchCommodity(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
             {
@@ -306,7 +306,7 @@ namespace CostStandards.Client.Pages.Operational
                 { x => x.selectedYear, selectedYear }
             };
 
-            var options = new DialogOptions { CloseOnEscapeKey = false, DisableBackdropClick = true, NoHeader = false, FullWidth = true, MaxWidth = MaxWidth.ExtraLarge };
+            var options = new DialogOptions { CloseOnEscapeKey = false, BackdropClick = false, NoHeader = false, FullWidth = true, MaxWidth = MaxWidth.ExtraLarge };
             var dialog = await DialogService.ShowAsync<CmpAddTonsPerBarge>("Add new tons per barge", parameters, options);
             var result = await dialog.Result;
 

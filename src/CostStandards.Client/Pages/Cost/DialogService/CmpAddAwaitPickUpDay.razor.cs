@@ -1,9 +1,6 @@
-using CostStandards.Client.Helper;
 using CostStandards.Client.Models;
 using CostStandards.Client.Models.MasterData;
-using CostStandards.Client.Models.Admin;
 using CostStandards.Client.Models.Operational;
-using CostStandards.Client.Models.Reference;
 using CostStandards.Client.StateManagement;
 using CostStandards.Client.Services;
 using Microsoft.AspNetCore.Components;
@@ -48,14 +45,14 @@ namespace CostStandards.Client.Pages.Cost.DialogService
             user = authState?.User;
         }
 
-        private async Task<IEnumerable<Location>> SearchOriginLocation(string value)
+        private async Task<IEnumerable<Location>> SearchOriginLocation(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
                 return locationList.DistinctBy(x => x.locationName).AsEnumerable();
             return locationList.DistinctBy(x => x.locationName).Where(x => x.locationName.Contains(value, StringComparison.InvariantCultureIgnoreCase));               
         }
 
-        private async Task<IEnumerable<Location>> SearchDestinationLocation(string value)
+        private async Task<IEnumerable<Location>> SearchDestinationLocation(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
                 return locationList.DistinctBy(x => x.locationName).AsEnumerable();

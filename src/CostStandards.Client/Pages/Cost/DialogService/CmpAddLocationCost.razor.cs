@@ -52,7 +52,7 @@ namespace CostStandards.Client.Pages.Cost.DialogService
                     coverHandling = txtCoverHandling,
                     totalDryFleetRate = txtTotalDryFleetRate,
                     variableDryFleetRate = txtVarDryFleetRate,
-                    totalTankerFleetRate = txtVarTankerFleetRate, 
+                    variableTankerFleetRate = txtVarTankerFleetRate, 
                     year = int.Parse(selectedYear),
                     userEmail = State?.GetCurrentUser()?.email
                 };

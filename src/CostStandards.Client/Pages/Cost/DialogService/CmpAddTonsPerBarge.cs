@@ -71,7 +71,7 @@ namespace CostStandards.Client.Pages.Cost.DialogService
                     paper.AddAttribute(14, "SelectValueOnTab", true);
                     paper.AddAttribute(15, "Label", "Origin Location");
                     paper.AddAttribute(16, "Required", true);
-                    paper.AddAttribute(17, "SearchFunc", new Func<string, Task<IEnumerable<Location>>>(SearchOriginLocation));
+                    paper.AddAttribute(17, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Location>>>(SearchOriginLocation));
                     paper.AddAttribute(18, "ToStringFunc", new Func<Location, string>(e => e == null ? null : $"{e.locationName}"));
                     paper.AddAttribute(19, "Value", ddlOrigin);
                     paper.AddAttribute(20, "ValueChanged", EventCallback.Factory.Create<Location>(this, value => ddlOrigin = value));
@@ -96,7 +96,7 @@ namespace CostStandards.Client.Pages.Cost.DialogService
                     paper.AddAttribute(34, "SelectValueOnTab", true);
                     paper.AddAttribute(35, "Label", "Destination Location");
                     paper.AddAttribute(36, "Required", true);
-                    paper.AddAttribute(37, "SearchFunc", new Func<string, Task<IEnumerable<Location>>>(SearchDestinationLocation));
+                    paper.AddAttribute(37, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Location>>>(SearchDestinationLocation));
                     paper.AddAttribute(38, "ToStringFunc", new Func<Location, string>(e => e == null ? null : $"{e.locationName}"));
                     paper.AddAttribute(39, "Value", ddlDestination);
                     paper.AddAttribute(40, "ValueChanged", EventCallback.Factory.Create<Location>(this, value => ddlDestination = value));
@@ -121,7 +121,7 @@ namespace CostStandards.Client.Pages.Cost.DialogService
                     paper.AddAttribute(54, "SelectValueOnTab", true);
                     paper.AddAttribute(55, "Label", "Commodity");
                     paper.AddAttribute(56, "Required", true);
-                    paper.AddAttribute(57, "SearchFunc", new Func<string, Task<IEnumerable<Commodity>>>(SearchCommodity));
+                    paper.AddAttribute(57, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Commodity>>>(SearchCommodity));
                     paper.AddAttribute(58, "ToStringFunc", new Func<Commodity, string>(e => e == null ? null : $"{e.commodityName}"));
                     paper.AddAttribute(59, "Value", ddlCommodity);
                     paper.AddAttribute(60, "ValueChanged", EventCallback.Factory.Create<Commodity>(this, value => ddlCommodity = value));
@@ -242,21 +242,21 @@ namespace CostStandards.Client.Pages.Cost.DialogService
         }
 
         #region DropDown Lists
-        private async Task<IEnumerable<Location>> SearchOriginLocation(string value)
+        private async Task<IEnumerable<Location>> SearchOriginLocation(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
                 return locationList.DistinctBy(x => x.locationName).AsEnumerable();
             return locationList.DistinctBy(x => x.locationName).Where(x => x.locationName.Contains(value, StringComparison.InvariantCultureIgnoreCase));
         }
 
-        private async Task<IEnumerable<Location>> SearchDestinationLocation(string value)
+        private async Task<IEnumerable<Location>> SearchDestinationLocation(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
                 return locationList.DistinctBy(x => x.locationName).AsEnumerable();
             return locationList.DistinctBy(x => x.locationName).Where(x => x.locationName.Contains(value, StringComparison.InvariantCultureIgnoreCase));
         }
 
-        private async Task<IEnumerable<Commodity>> SearchCommodity(string value)
+        private async Task<IEnumerable<Commodity>> SearchCommodity(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
                 return commodityList.DistinctBy(x => x.commodityName).AsEnumerable();
