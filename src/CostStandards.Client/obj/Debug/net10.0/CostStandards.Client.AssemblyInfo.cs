@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("CostStandards.Client")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+7a2055e98a60092c64177e1fa51ba332fc50196a")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+4e6e036b2bf6ab31820b723034e2ead3c6868adf")]
 [assembly: System.Reflection.AssemblyProductAttribute("CostStandards.Client")]
 [assembly: System.Reflection.AssemblyTitleAttribute("CostStandards.Client")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
