@@ -34,6 +34,8 @@ namespace CostStandards.Client.Shared
             builder.AddAttribute(4, "FullWidth", (bool?)true);
             builder.AddAttribute(5, "MaxWidth", (MaxWidth?)MaxWidth.Small);
             builder.CloseComponent();
+            builder.OpenComponent<MudPopoverProvider>(52);
+            builder.CloseComponent();
             builder.AddMarkupContent(6, "\r\n");
             builder.OpenComponent<MudSnackbarProvider>(7);
             builder.CloseComponent();
