@@ -160,6 +160,7 @@ namespace CostStandards.Client.Pages.Cost
 
         private void BackupItem(object element)
         {
+            rowToEdit = (CleaningCost)element; /* MudBlazor 7's edit button no longer passes its click on to the row */
             rowToEdit.showSavedFailure = false;
             rowToEdit.showSavedSuccess = false;
             elementBeforeEdit = new()

@@ -69,6 +69,7 @@ namespace CostStandards.Client.Pages.Cost
 
         private void BackupItem(object element)
         {
+            rowToEdit = (CommodityCost)element; /* MudBlazor 7's edit button no longer passes its click on to the row */
             rowToEdit.showSavedFailure = false;
             rowToEdit.showSavedSuccess = false;
             elementBeforeEdit = new() { cleaning = ((CommodityCost)element).cleaning, insurance = ((CommodityCost)element).insurance };

@@ -223,6 +223,7 @@ namespace CostStandards.Client.Pages.Cost
 
         private void BackupItem(object element)
         {
+            rowToEdit = (InterchangePortCost)element; /* MudBlazor 7's edit button no longer passes its click on to the row */
             rowToEdit.showSavedFailure = false;
             rowToEdit.showSavedSuccess = false;
 

@@ -249,6 +249,7 @@ namespace CostStandards.Client.Pages.Cost
 
         private void BackupItem(object element)
         {
+            rowToEdit = (TowSizeCost)element; /* MudBlazor 7's edit button no longer passes its click on to the row */
             rowToEdit.showSavedFailure = false;
             rowToEdit.showSavedSuccess = false;
 

@@ -241,6 +241,7 @@ public class CmpUnitTowBoatCost : ComponentBase
 
     private void BackupItem(object element)
     {
+        rowToEdit = (UnitTowBoatCost)element; /* MudBlazor 7's edit button no longer passes its click on to the row */
         rowToEdit.showSavedFailure = false;
         rowToEdit.showSavedSuccess = false;
 

@@ -455,6 +455,7 @@ public class CmpAwaitPickUpDay : ComponentBase
 
     private void BackupItem(object element)
     {
+        rowToEdit = (AwaitPickupDay)element; /* MudBlazor 7's edit button no longer passes its click on to the row */
         rowToEdit.showSavedFailure = false;
         rowToEdit.showSavedSuccess = false;
 

@@ -198,6 +198,7 @@ namespace CostStandards.Client.Pages.Operational
 
         private void BackupItem(object element)
         {
+            rowToEdit = (TonsPerBarge)element; /* MudBlazor 7's edit button no longer passes its click on to the row */
             rowToEdit.showSavedFailure = false;
             rowToEdit.showSavedSuccess = false;
 

@@ -60,7 +60,7 @@ namespace CostStandards.Client.Shared.AuditList
                 {
                     var row = Expression.Parameter(typeof(T));
                     columns.OpenComponent<PropertyColumn<T, object>>(8);
-                    columns.AddAttribute(9, "Title", Regex.Replace(property.Name, "(?<=[a-z])(?=[A-Z])", " "));
+                    columns.AddAttribute(9, "Title", char.ToUpper(property.Name[0]) + Regex.Replace(property.Name, "(?<=[a-z])(?=[A-Z])", " ").Substring(1));
                     columns.AddAttribute(10, "Property", Expression.Lambda<Func<T, object>>(Expression.Convert(Expression.Property(row, property), typeof(object)), row));
                     columns.SetKey(property.Name);
                     columns.CloseComponent();
