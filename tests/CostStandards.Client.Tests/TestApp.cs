@@ -1,0 +1,68 @@
+using System.Security.Claims;
+using Bunit;
+using Bunit.Rendering;
+using CostStandards.Client.Services;
+using CostStandards.Client.StateManagement;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
+
+namespace CostStandards.Client.Tests;
+
+/// <summary>The app's services as Program registers them, over the stand-in server hosted in process, signed in with one role.</summary>
+public sealed class TestApp : BunitContext
+{
+    public const string Admin = "alice.admin@bargeline.example";
+    public const string Editor = "eddie.editor@bargeline.example";
+    public const string Viewer = "vera.viewer@bargeline.example";
+
+    public TestApp(string role = "ADMINISTRATOR", string email = Admin, bool signedIn = true)
+    {
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        Services.AddSingleton(_ => new WebApplicationFactory<Program>());
+        Services.AddSingleton(services => services.GetRequiredService<WebApplicationFactory<Program>>().CreateClient());
+        Services.AddCostStandardsServices();
+        Services.AddOptions();
+#pragma warning disable CS0618 // LoginDisplay still signs out through SignOutSessionStateManager
+        Services.AddScoped<SignOutSessionStateManager>();
+#pragma warning restore CS0618
+        var authorization = AddAuthorization();
+        if (signedIn)
+        {
+            authorization.SetAuthorized(email);
+            authorization.SetRoles(role);
+            authorization.SetClaims(new Claim("email", email));
+        }
+    }
+
+    public ApiManagerService Api => Services.GetRequiredService<ApiManagerService>();
+
+    /// <summary>What LoadingScreen does once the user has signed in.</summary>
+    public Task LoadUser() => Services.GetRequiredService<UserData>().FillUserDataAsync();
+
+    /// <summary>Renders a component beside the popover and dialog providers that MainLayout holds.</summary>
+    public IRenderedComponent<ContainerFragment> RenderWithProviders(Type component) => Render(builder =>
+    {
+        builder.OpenComponent<MudPopoverProvider>(0);
+        builder.CloseComponent();
+        builder.OpenComponent<MudDialogProvider>(1);
+        builder.CloseComponent();
+        builder.OpenComponent(2, component);
+        builder.CloseComponent();
+    });
+
+    public async Task<IRenderedComponent<ContainerFragment>> SignedInPage<T>() where T : IComponent
+    {
+        await LoadUser();
+        return RenderWithProviders(typeof(T));
+    }
+
+    /// <summary>Sets a MudSelect or MudAutocomplete as a pick in its list would.</summary>
+    public static void Pick<TInput, TValue>(IRenderedComponent<ContainerFragment> host, int index, TValue value) where TInput : MudBaseInput<TValue>
+    {
+        var input = host.FindComponents<TInput>()[index];
+        input.InvokeAsync(() => input.Instance.ValueChanged.InvokeAsync(value)).Wait();
+    }
+}
