@@ -21,6 +21,7 @@ public sealed class TestApp : BunitContext
     public TestApp(string role = "ADMINISTRATOR", string email = Admin, bool signedIn = true)
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
+        ComponentFactories.AddStub<RemoteAuthenticatorView>();
         Services.AddSingleton(_ => new WebApplicationFactory<Program>());
         Services.AddSingleton(services => services.GetRequiredService<WebApplicationFactory<Program>>().CreateClient());
         Services.AddCostStandardsServices();
@@ -59,10 +60,17 @@ public sealed class TestApp : BunitContext
         return RenderWithProviders(typeof(T));
     }
 
-    /// <summary>Sets a MudSelect or MudAutocomplete as a pick in its list would.</summary>
-    public static void Pick<TInput, TValue>(IRenderedComponent<ContainerFragment> host, int index, TValue value) where TInput : MudBaseInput<TValue>
+    /// <summary>Picks a value from the index-th MudSelect as a click in its list does (dialogs come first: their provider renders first).</summary>
+    public static Task Pick(IRenderedComponent<ContainerFragment> host, int index, string value)
     {
-        var input = host.FindComponents<TInput>()[index];
-        input.InvokeAsync(() => input.Instance.ValueChanged.InvokeAsync(value)).Wait();
+        var select = host.FindComponents<MudSelect<string>>()[index];
+        return select.InvokeAsync(() => select.Instance.SelectOption((object)value));
+    }
+
+    /// <summary>Picks a value from the MudAutocomplete as a click in its list does.</summary>
+    public static Task Pick<T>(IRenderedComponent<ContainerFragment> host, T value)
+    {
+        var input = host.FindComponent<MudAutocomplete<T>>();
+        return input.InvokeAsync(() => input.Instance.SelectOptionAsync(value));
     }
 }
