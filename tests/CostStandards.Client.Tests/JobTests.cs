@@ -132,8 +132,8 @@ public class JobTests
             cut.FindAll(".mud-dialog button").Single(b => b.TextContent.Contains("Save")).Click();
             Assert.NotEmpty(cut.FindAll(".mud-dialog"));
 
-            await TestApp.Pick(cut, 0, causticSoda.id.ToString());
-            await TestApp.Pick(cut, 1, rivers.Single(x => x.riverCode == "OHR").waterwayGuid.ToString());
+            await TestApp.Pick(cut, "Commodity", causticSoda.id.ToString());
+            await TestApp.Pick(cut, "River", rivers.Single(x => x.riverCode == "OHR").waterwayGuid.ToString());
             cut.FindAll(".mud-dialog button").Single(b => b.TextContent.Contains("Save")).Click();
 
             cut.WaitForAssertion(() => Assert.Contains(expected, cut.Markup), Wait);
@@ -153,7 +153,7 @@ public class JobTests
 
         cut.FindAll("button.mud-fab")[0].Click();
         cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-dialog")));
-        await TestApp.Pick(cut, 0, fuelOil.id.ToString());
+        await TestApp.Pick(cut, "Commodity", fuelOil.id.ToString());
         cut.FindAll(".mud-dialog button").Single(b => b.TextContent.Contains("Save")).Click();
 
         cut.WaitForAssertion(() => Assert.Equal(6, cut.FindAll(".mud-table-body tr").Count), Wait);
@@ -205,6 +205,35 @@ public class JobTests
     }
 
     [Fact]
+    public async Task MasterLocationsAreAddedEditedAndFoundBySearch()
+    {
+        await using var app = new TestApp();
+        var district = (await app.Api.GetLocations()).First(x => x.districtNumber == 1).districtId;
+        var cut = await app.SignedInPage<CmpMstrLocations>();
+        cut.WaitForAssertion(() => Assert.Equal(6, cut.FindAll(".mud-table-body tr").Count), Wait);
+        var save = () => cut.FindAll("button").Single(b => b.TextContent == "Save Location").Click();
+
+        cut.FindComponents<MudTextField<string>>().Single(x => x.Instance.Label == "Location").Find("input").Change("paducah");
+        await TestApp.Pick(cut, "Location", "OHR");
+        await TestApp.Pick(cut, "District", district.ToString());
+        save();
+        cut.WaitForAssertion(() => Assert.Equal(7, cut.FindAll(".mud-table-body tr").Count), Wait);
+
+        cut.FindAll(".mud-table-body tr").Single(row => row.TextContent.Contains("PADUCAH")).QuerySelector("button")!.Click();
+        cut.FindComponents<MudTextField<string>>().Single(x => x.Instance.Label == "Location").Find("input").Change("paducah harbor");
+        save();
+        cut.WaitForAssertion(() => Assert.Contains("PADUCAH HARBOR", RowsText(cut)), Wait);
+        Assert.Equal(7, cut.FindAll(".mud-table-body tr").Count);
+
+        var paducah = (await app.Api.GetLocations()).Single(x => x.locationName == "PADUCAH HARBOR");
+        Assert.Equal(1, paducah.districtNumber);
+        await TestApp.Pick(cut, paducah);
+        cut.FindAll("button").Single(b => b.TextContent == "Filter").Click();
+        cut.WaitForAssertion(() => Assert.Single(cut.FindAll(".mud-table-body tr")));
+        Assert.Contains("PADUCAH HARBOR", RowsText(cut));
+    }
+
+    [Fact]
     public async Task AdministrationAddsAndRemovesAUserAndCreatesTheNewCostYearOnce()
     {
         await using var app = new TestApp();
@@ -213,7 +242,7 @@ public class JobTests
         var cut = await app.SignedInPage<UserAdministration>();
         cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindComponents<MudTabs>()), Wait);
 
-        await TestApp.Pick(cut, 0, view.Id);
+        await TestApp.Pick(cut, "Cost Standards AD Groups", view.Id);
         cut.WaitForAssertion(() => Assert.Contains("Vera", RowsText(cut)), Wait);
 
         await cut.FindComponent<MudTabs>().InvokeAsync(() => cut.FindComponent<MudTabs>().Instance.ActivatePanel(1));

@@ -60,10 +60,10 @@ public sealed class TestApp : BunitContext
         return RenderWithProviders(typeof(T));
     }
 
-    /// <summary>Picks a value from the index-th MudSelect as a click in its list does (dialogs come first: their provider renders first).</summary>
-    public static Task Pick(IRenderedComponent<ContainerFragment> host, int index, string value)
+    /// <summary>Picks a value from the MudSelect with that label as a click in its list does.</summary>
+    public static Task Pick(IRenderedComponent<ContainerFragment> host, string label, string value)
     {
-        var select = host.FindComponents<MudSelect<string>>()[index];
+        var select = host.FindComponents<MudSelect<string>>().First(x => x.Instance.Label == label);
         return select.InvokeAsync(() => select.Instance.SelectOption((object)value));
     }
 
