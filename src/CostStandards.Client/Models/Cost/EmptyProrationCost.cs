@@ -23,7 +23,7 @@ namespace CostStandards.Client.Models.Cost
         public string action { get; set; }
         public string userEmail { get; set; }
 
-        public static List<string> propertiesToHide { get; set; } = new List<string>() { "id", "districtId", "districtNumber", "year", "showDetails", "showEdit", "showSavedSuccess", "showSavedFailure", "action", "userEmail", "propertiesToHide" };
+        public static List<string> propertiesToHide { get; set; } = new List<string>() { "id", "districtId", "districtNumber", "year", "showDetails", "showEdit", "showSavedSuccess", "showSavedFailure", "action", "userEmail", "propertiesToHide", "propertiesToHideForExport" };
 
         public static List<string> propertiesToHideForExport { get; set; } = new List<string>() { "id", "districtId", "showSavedSuccess", "showSavedFailure", "showDetails", "showEdit", "action", "userEmail", "propertiesToHide", "propertiesToHideForExport" };
     }

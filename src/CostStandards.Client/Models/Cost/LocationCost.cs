@@ -26,7 +26,7 @@ namespace CostStandards.Client.Models.Cost
         public string action { get; set; }
         public string userEmail { get; set; }
 
-        public static List<string> propertiesToHide { get; set; } = new List<string>() { "id", "locationId", "waterwayName", "riverCode", "milePt", "locationName", "districtNumber", "year", "showDetails", "showEdit", "showSavedSuccess", "showSavedFailure", "propertiesToHide", "action", "userEmail" };
+        public static List<string> propertiesToHide { get; set; } = new List<string>() { "id", "locationId", "waterwayName", "riverCode", "milePt", "locationName", "districtNumber", "year", "showDetails", "showEdit", "showSavedSuccess", "showSavedFailure", "propertiesToHide", "action", "userEmail", "propertiesToHideForExport" };
 
         public static List<string> propertiesToHideForExport { get; set; } = new List<string>() { "id", "locationId", "showDetails", "showEdit", "showSavedSuccess", "showSavedFailure", "action", "userEmail", "propertiesToHide", "propertiesToHideForExport" };
     }
