@@ -19,7 +19,7 @@ public class Authentication : ComponentBase
     RenderFragment LogInFailedFragment(string message) => builder =>
     {
         builder.OpenElement(0, "div");
-        builder.AddContent(1, "Authenticating...");
+        builder.AddContent(1, $"There was an error trying to log you in: {message}");
         builder.CloseElement();
     };
 }

@@ -70,6 +70,7 @@ using Microsoft.Extensions.Options;
         catch (Exception ex)
         {
             string exception = ex.Message;
+            throw;
         }
         finally
         {

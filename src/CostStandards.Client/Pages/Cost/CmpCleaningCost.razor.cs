@@ -55,6 +55,9 @@ namespace CostStandards.Client.Pages.Cost
         [Inject]
         ApiManagerService api { get; set; }
 
+        [Inject]
+        ISnackbar Snackbar { get; set; }
+
         [CascadingParameter]
         MudDialogInstance MudDialog { get; set; }
 
@@ -126,6 +129,9 @@ namespace CostStandards.Client.Pages.Cost
             catch (Exception ex)
             {
                 var m = ex.Message;
+                _loading = false;
+                Snackbar.Add($"Loading the cleaning costs failed: {m}", Severity.Error);
+                StateHasChanged();
             }
         }
 
@@ -154,6 +160,7 @@ namespace CostStandards.Client.Pages.Cost
             catch (Exception ex)
             {
                 var m = ex.Message;
+                Snackbar.Add($"Loading the cleaning costs failed: {m}", Severity.Error);
             }
             return cleaningCost;
         }

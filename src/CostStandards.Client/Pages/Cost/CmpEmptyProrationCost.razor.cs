@@ -20,6 +20,7 @@ namespace CostStandards.Client.Pages.Cost
         [CascadingParameter] private Task<AuthenticationState>? authenticationState { get; set; }
         [Inject] private UserState State { get; set; } = default!;
         [Inject] private ApiManagerService api { get; set; } = default!;
+        [Inject] private ISnackbar Snackbar { get; set; } = default!;
         private List<EmptyProrationCost>? emptyProrationCosts = new List<EmptyProrationCost>();
         private List<EmptyProrationCost> filterEmptyProrationCosts = new List<EmptyProrationCost>();
         private List<string> propertiesToHide = new List<string>();
@@ -361,7 +362,7 @@ namespace CostStandards.Client.Pages.Cost
             }
             StateHasChanged();
         }
-        private async void Save()
+        private async Task Save()
         {
             if(selectedModelForEdit.id != Guid.Empty)
             {
@@ -410,7 +411,7 @@ namespace CostStandards.Client.Pages.Cost
             }
             catch (Exception e)
             {
-                _ = e.Message;
+                Snackbar.Add($"Loading the empty proration costs failed: {e.Message}", Severity.Error);
             }
             return emptyProrationCosts;
         }

@@ -36,6 +36,9 @@ namespace CostStandards.Client.Pages.Cost
         [Inject]
         private ApiManagerService api { get; set; }
 
+        [Inject]
+        private ISnackbar Snackbar { get; set; }
+
         [CascadingParameter]
         private Task<AuthenticationState> authenticationState { get; set; }
         private string selectedYear { get; set; }
@@ -264,6 +267,7 @@ namespace CostStandards.Client.Pages.Cost
             catch (Exception ex)
             {
                 var message = ex.Message;
+                Snackbar.Add($"Loading the interchange port costs failed: {message}", Severity.Error);
             }
 
             return interchangePortCosts;

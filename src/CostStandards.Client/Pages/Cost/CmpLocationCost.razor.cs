@@ -31,6 +31,7 @@ namespace CostStandards.Client.Pages.Cost
         [Inject] IDialogService DialogService { get; set; }
         [Inject] private UserState State { get; set; }
         [Inject] private ApiManagerService api { get; set; }
+        [Inject] private ISnackbar Snackbar { get; set; }
 
         private List<LocationCost> locationCosts = new List<LocationCost>();
         private List<Location> locations = new List<Location>();
@@ -604,7 +605,7 @@ namespace CostStandards.Client.Pages.Cost
                     _canUsrEdit = true;
                 }
             }
-            InitializeVars();
+            await InitializeVars();
             StateHasChanged();
         }
 
@@ -630,7 +631,7 @@ namespace CostStandards.Client.Pages.Cost
             StateHasChanged();
         }
 
-        private async void Save()
+        private async Task Save()
         {
 
             if (selectedModelForEdit.id != Guid.Empty)
@@ -651,7 +652,7 @@ namespace CostStandards.Client.Pages.Cost
             StateHasChanged();
         }
 
-        private async void InitializeVars()
+        private async Task InitializeVars()
         {
             _loading = true;
             propertiesToHide = LocationCost.propertiesToHide;
@@ -734,6 +735,7 @@ namespace CostStandards.Client.Pages.Cost
             catch (Exception ex)
             {
                 var t = ex.Message;
+                Snackbar.Add($"Loading the location costs failed: {t}", Severity.Error);
             }
             return locationCosts;
         }
@@ -929,7 +931,7 @@ namespace CostStandards.Client.Pages.Cost
             if (!result.Canceled)
             {
                 newLocationCost = result.Data.ToString();
-                InitializeVars();
+                await InitializeVars();
             }
 
         }

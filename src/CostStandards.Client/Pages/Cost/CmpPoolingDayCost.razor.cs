@@ -44,6 +44,7 @@ namespace CostStandards.Client.Pages.Cost
         [Inject] private UserState State { get; set; }
         Guid? newPoolingDayCostId;
         [Inject] private ApiManagerService api { get; set; }
+        [Inject] private ISnackbar Snackbar { get; set; }
         System.Security.Claims.ClaimsPrincipal user;
         #endregion
 
@@ -395,7 +396,9 @@ namespace CostStandards.Client.Pages.Cost
             catch (Exception ex)
             {
                 var x = ex.Message;
-
+                _loading = false;
+                Snackbar.Add($"Loading the hold for loading day costs failed: {x}", Severity.Error);
+                StateHasChanged();
             }
         }
         #endregion
@@ -427,6 +430,7 @@ namespace CostStandards.Client.Pages.Cost
             catch (Exception ex)
             {
                 var y = ex.Message;
+                Snackbar.Add($"Loading the hold for loading day costs failed: {y}", Severity.Error);
             }
             return poolingDayCost;
         }

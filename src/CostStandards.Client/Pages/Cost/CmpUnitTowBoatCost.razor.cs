@@ -22,6 +22,7 @@ public class CmpUnitTowBoatCost : ComponentBase
     [Inject] private IDialogService DialogService { get; set; }
     [Inject] private UserState State { get; set; }
     [Inject] private ApiManagerService api { get; set; }
+    [Inject] private ISnackbar Snackbar { get; set; }
 
     [CascadingParameter]
     private Task<AuthenticationState> authenticationState { get; set; }
@@ -290,6 +291,7 @@ public class CmpUnitTowBoatCost : ComponentBase
         catch (Exception e)
         {
             var ex = e.Message;
+            Snackbar.Add($"Loading the unit tow boat costs failed: {ex}", Severity.Error);
         }
 
         return result;

@@ -22,6 +22,7 @@ public class CmpAwaitPickUpDay : ComponentBase
     [Inject] private IDialogService DialogService { get; set; }
     [Inject] private UserState State { get; set; }
     [Inject] private ApiManagerService api { get; set; }
+    [Inject] private ISnackbar Snackbar { get; set; }
 
     [CascadingParameter]
     private Task<AuthenticationState> authenticationState { get; set; }
@@ -337,11 +338,11 @@ public class CmpAwaitPickUpDay : ComponentBase
             }
         }
 
-        InitializeVars();
+        await InitializeVars();
         StateHasChanged();
     }
 
-    private async void InitializeVars()
+    private async Task InitializeVars()
     {
         _loading = true;
         allAwaitPickupDays = await GetAllAwaitPickupDays();
@@ -498,6 +499,7 @@ public class CmpAwaitPickUpDay : ComponentBase
         catch (Exception e)
         {
             var message = e.Message;
+            Snackbar.Add($"Loading the await pickup days failed: {message}", Severity.Error);
         }
 
         return awaitPickupDays;
@@ -562,7 +564,7 @@ public class CmpAwaitPickUpDay : ComponentBase
         if (!state.Canceled)
         {
             newAwaitPickUpDayId = Guid.Parse(state.Data.ToString());
-            InitializeVars();
+            await InitializeVars();
         }
     }
 }

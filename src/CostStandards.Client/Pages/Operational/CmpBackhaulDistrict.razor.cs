@@ -28,6 +28,9 @@ namespace CostStandards.Client.Pages.Operational
         [Inject]
         private ApiManagerService api { get; set; }
 
+        [Inject]
+        private ISnackbar Snackbar { get; set; }
+
         private bool _loading = false;
         private List<BackhaulDistrict>? allBackhaulDistricts = new List<BackhaulDistrict>();
         private List<BackhaulDistrict>? filteredBackhaulDistricts = new List<BackhaulDistrict>();
@@ -230,6 +233,7 @@ namespace CostStandards.Client.Pages.Operational
             catch (Exception ex)
             {
                 string mess = ex.Message;
+                Snackbar.Add($"Loading the backhaul districts failed: {mess}", Severity.Error);
             }
             return result;
         }

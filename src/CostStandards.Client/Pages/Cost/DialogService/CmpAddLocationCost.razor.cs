@@ -66,6 +66,10 @@ namespace CostStandards.Client.Pages.Cost.DialogService
                 }
                 MudDialog.Close(DialogResult.Ok<string>(ddlLocation.Split('|')[1]));
             }
+            catch (HttpRequestException)
+            {
+                MudDialog.Close(DialogResult.Ok<string>("SAVEFAILED"));
+            }
             catch (Exception)
             {
 
