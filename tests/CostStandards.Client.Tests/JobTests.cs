@@ -4,8 +4,10 @@ using CostStandards.Client.Pages;
 using CostStandards.Client.Pages.Audit;
 using CostStandards.Client.Pages.Cost;
 using CostStandards.Client.Pages.MasterData;
+using CostStandards.Client.Pages.Operational;
 using CostStandards.Client.Shared;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.Extensions.DependencyInjection;
 using MiniExcelLibs;
 using MudBlazor;
@@ -29,6 +31,25 @@ public class JobTests
 
         cut.WaitForAssertion(() => Assert.Contains("Hello, Alice", cut.Markup), Wait);
         Assert.Contains("Resource Not Found", cut.Markup);
+    }
+
+    [Fact]
+    public async Task ALoginFailureShowsWhyItFailed()
+    {
+        await using var app = new TestApp(signedIn: false);
+        app.ComponentFactories.AddStub<RemoteAuthenticatorView>(view => view.Get(x => x.LogInFailed)("The user declined the sign-in"));
+
+        var cut = app.Render<Authentication>(parameters => parameters.Add(x => x.Action, "login-failed"));
+
+        Assert.Contains("The user declined the sign-in", cut.Markup);
+    }
+
+    [Fact]
+    public async Task WhenTheUsersDataCannotBeLoadedTheErrorReachesTheRenderer()
+    {
+        await using var app = new TestApp { Failing = "GET api/directory/users" };
+
+        Assert.Throws<HttpRequestException>(() => app.Render<App>());
     }
 
     [Fact]
@@ -74,6 +95,44 @@ public class JobTests
     }
 
     [Theory]
+    [InlineData(typeof(CmpAwaitPickUpDay), "GET api/AwaitPickupDays")]
+    [InlineData(typeof(CmpEmptyProrationCost), "GET api/EmptyProrationCosts")]
+    [InlineData(typeof(CmpInterchangePortCost), "GET api/InterchangePortCosts")]
+    [InlineData(typeof(CmpUnitTowBoatCost), "GET api/UnitTowBoatCosts")]
+    [InlineData(typeof(CmpBackhaulDistrict), "GET api/BackhaulDistricts")]
+    [InlineData(typeof(CmpCleaningCost), "GET api/CleaningCosts")]
+    [InlineData(typeof(CmpCleaningCost), "GET api/Commodities")]
+    [InlineData(typeof(CmpPoolingDayCost), "GET api/PoolingDayCosts")]
+    [InlineData(typeof(CmpPoolingDayCost), "GET api/BargeTypes")]
+    [InlineData(typeof(CmpLocationCost), "GET api/LocationCosts")]
+    public async Task ALoadThatFailsSaysSoAndStopsLoading(Type page, string failing)
+    {
+        await using var app = new TestApp { Failing = failing };
+        await app.LoadUser();
+
+        var cut = app.RenderWithProviders(page);
+
+        cut.WaitForAssertion(() =>
+        {
+            Assert.Contains("The server can't be reached", cut.Find(".mud-snackbar").TextContent);
+            Assert.Empty(cut.FindAll(".mud-table-loading-progress, .mud-progress-linear"));
+        }, Wait);
+    }
+
+    [Theory]
+    [InlineData(typeof(CmpAwaitPickUpDay))]
+    [InlineData(typeof(CmpLocationCost))]
+    public async Task ALoadOfTheLocationsThatFailsReachesTheRenderer(Type page)
+    {
+        await using var app = new TestApp { Failing = "GET api/Locations" };
+        await app.LoadUser();
+
+        app.RenderWithProviders(page);
+
+        Assert.IsType<HttpRequestException>(await app.Renderer.UnhandledException.WaitAsync(Wait));
+    }
+
+    [Theory]
     [InlineData("COST_STANDARDS_ADMIN", TestApp.Editor, true)]
     [InlineData("COST_STANDARDS_VIEW", TestApp.Viewer, false)]
     public async Task TheHeadersFirstYearGivesEditorsAddAndEditInTheLatestYearOnly(string role, string email, bool canEdit)
@@ -116,6 +175,24 @@ public class JobTests
         Assert.All(rows, row => Assert.Contains(TestApp.Editor, row));
     }
 
+    [Theory]
+    [InlineData(typeof(CmpLocationCost), "POST api/LocationCosts")]
+    [InlineData(typeof(CmpEmptyProrationCost), "POST api/EmptyProrationCosts")]
+    public async Task ASaveThatCannotBeSentReachesTheRenderer(Type page, string failing)
+    {
+        await using var app = new TestApp("COST_STANDARDS_ADMIN", TestApp.Editor);
+        await app.LoadUser();
+        var cut = app.RenderWithProviders(page);
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-table-body tr")), Wait);
+        cut.Find(".mud-table-body tr").Click();
+        cut.WaitForAssertion(() => cut.Find(".mud-table-body button").Click(), Wait);
+        app.Failing = failing;
+
+        var save = cut.FindAll("button").Single(b => b.TextContent.Trim() == "Save");
+
+        await Assert.ThrowsAsync<HttpRequestException>(() => save.ClickAsync(new()));
+    }
+
     [Fact]
     public async Task AnAddDialogStaysOpenUntilFilledInsertsTheRowAndRefusesItsDuplicate()
     {
@@ -141,6 +218,25 @@ public class JobTests
         }
         cut.WaitForAssertion(() => Assert.Equal(5, cut.FindAll(".mud-table-body tr").Count));
         Assert.Contains("CAUSTIC SODA", RowsText(cut));
+    }
+
+    [Fact]
+    public async Task ALocationCostThatCannotBeSentSaysSaveFailed()
+    {
+        await using var app = new TestApp();
+        var costs = await app.Api.GetAllLocationCosts();
+        var missing = (await app.Api.GetLocations()).First(x => !costs.Any(c => c.year == 2025 && c.locationId == x.id));
+        var cut = await app.SignedInPage<CmpLocationCost>();
+        cut.WaitForAssertion(() => Assert.False(cut.FindAll("button.mud-fab")[0].HasAttribute("disabled")), Wait);
+        cut.FindAll("button.mud-fab")[0].Click();
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-dialog")));
+        await TestApp.Pick(cut, "Location", $"{missing.id}|{missing.locationName}");
+        app.Failing = "POST api/LocationCosts";
+
+        cut.FindAll(".mud-dialog button").Single(b => b.TextContent.Contains("Save")).Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("New Location Cost Save Failed", cut.Markup), Wait);
+        Assert.Empty(cut.FindAll(".mud-dialog"));
     }
 
     [Fact]

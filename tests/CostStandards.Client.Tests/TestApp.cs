@@ -23,7 +23,7 @@ public sealed class TestApp : BunitContext
         JSInterop.Mode = JSRuntimeMode.Loose;
         ComponentFactories.AddStub<RemoteAuthenticatorView>();
         Services.AddSingleton(_ => new WebApplicationFactory<Program>());
-        Services.AddSingleton(services => services.GetRequiredService<WebApplicationFactory<Program>>().CreateClient());
+        Services.AddSingleton(services => services.GetRequiredService<WebApplicationFactory<Program>>().CreateDefaultClient(new FailingRequests(this)));
         Services.AddCostStandardsServices();
         Services.AddOptions();
 #pragma warning disable CS0618 // LoginDisplay still signs out through SignOutSessionStateManager
@@ -38,17 +38,30 @@ public sealed class TestApp : BunitContext
         }
     }
 
+    /// <summary>The request, as "METHOD path", that fails as it does when the server can't be reached.</summary>
+    public string Failing { get; set; }
+
+    private sealed class FailingRequests(TestApp app) : DelegatingHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+            $"{request.Method} {request.RequestUri!.AbsolutePath.TrimStart('/')}" == app.Failing
+                ? Task.FromException<HttpResponseMessage>(new HttpRequestException("The server can't be reached"))
+                : base.SendAsync(request, cancellationToken);
+    }
+
     public ApiManagerService Api => Services.GetRequiredService<ApiManagerService>();
 
     /// <summary>What LoadingScreen does once the user has signed in.</summary>
     public Task LoadUser() => Services.GetRequiredService<UserData>().FillUserDataAsync();
 
-    /// <summary>Renders a component beside the popover and dialog providers that MainLayout holds.</summary>
+    /// <summary>Renders a component beside the popover, dialog and snackbar providers that MainLayout holds.</summary>
     public IRenderedComponent<ContainerFragment> RenderWithProviders(Type component) => Render(builder =>
     {
         builder.OpenComponent<MudPopoverProvider>(0);
         builder.CloseComponent();
         builder.OpenComponent<MudDialogProvider>(1);
+        builder.CloseComponent();
+        builder.OpenComponent<MudSnackbarProvider>(3);
         builder.CloseComponent();
         builder.OpenComponent(2, component);
         builder.CloseComponent();
