@@ -13,6 +13,7 @@ using CostStandards.Client.Shared.AuditList;
 using CostStandards.Client.Services;
 using CostStandards.Client.StateManagement;
 using Microsoft.JSInterop;
+using MudBlazor;
 using Newtonsoft.Json;
     public class CmpExportData<T> : global::Microsoft.AspNetCore.Components.ComponentBase
     {
@@ -22,7 +23,7 @@ using Newtonsoft.Json;
             __builder.OpenComponent<global::MudBlazor.MudFab>(0);
             __builder.AddAttribute(1, "Style", "position:fixed; bottom:20px;right:20px");
             __builder.AddAttribute(2, "Color", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::MudBlazor.Color>(global::MudBlazor.Color.Info));
-            __builder.AddAttribute(3, "StartIcon", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.String>("<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 9h-4V3H9v6H5l7 7 7-7zM5 18v2h14v-2H5z\"/>"));
+            __builder.AddAttribute(3, "StartIcon", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.String>(Icons.Material.Filled.FileDownload));
             __builder.AddAttribute(4, "OnClick", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Microsoft.AspNetCore.Components.EventCallback<global::Microsoft.AspNetCore.Components.Web.MouseEventArgs>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, 
                                                                                                                                        () => DownLoadFile(ExportService.ExportToExcel<T>(Data, FileName))
             )));

@@ -12,8 +12,8 @@ using System.Threading.Tasks;
 
 namespace CostStandards.Client.Shared {
     public class LoginDisplay : ComponentBase {
-        private const string LogoutIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M17 7l-1.41 1.41L18.17 11H8v2h10.17l-2.58 2.58L17 17l5-5zM4 5h8V3H4c-1.1 0-2 .9-2 2v14c0 1.1.9 2 2 2h8v-2H4V5z\"/>";
-        private const string LoginIcon = "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><path d=\"M11,7L9.6,8.4l2.6,2.6H2v2h10.2l-2.6,2.6L11,17l5-5L11,7z M20,19h-8v2h8c1.1,0,2-0.9,2-2V5c0-1.1-0.9-2-2-2h-8v2h8V19z\"/></g>";
+        private const string LogoutIcon = Icons.Material.Filled.Logout;
+        private const string LoginIcon = Icons.Material.Filled.Login;
 
         [Inject] private SignOutSessionStateManager SignOutManager { get; set; }
         [Inject] private NavigationManager Navigation { get; set; }

@@ -56,7 +56,7 @@ namespace CostStandards.Client.Shared
                     appBar.AddAttribute(20, "ChildContent", (RenderFragment)(stack =>
                     {
                         stack.OpenComponent<MudIconButton>(21);
-                        stack.AddAttribute(22, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 18h18v-2H3v2zm0-5h18v-2H3v2zm0-7v2h18V6H3z\"/>");
+                        stack.AddAttribute(22, "Icon", Icons.Material.Filled.Menu);
                         stack.AddAttribute(23, "Color", Color.Tertiary);
                         stack.AddAttribute(24, "Edge", Edge.Start);
                         stack.AddAttribute(25, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, e => DrawerToggle()));

@@ -36,9 +36,9 @@ namespace CostStandards.Client.Pages.Cost
         ClaimsPrincipal user;
         Guid? newCleaningCostId;
 
-        private const string CleaningIcon = "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><path d=\"M16,11h-1V3c0-1.1-0.9-2-2-2h-2C9.9,1,9,1.9,9,3v8H8c-2.76,0-5,2.24-5,5v7h18v-7C21,13.24,18.76,11,16,11z M19,21h-2v-3 c0-0.55-0.45-1-1-1s-1,0.45-1,1v3h-2v-3c0-0.55-0.45-1-1-1s-1,0.45-1,1v3H9v-3c0-0.55-0.45-1-1-1s-1,0.45-1,1v3H5v-5 c0-1.65,1.35-3,3-3h8c1.65,0,3,1.35,3,3V21z\"/></g>";
-        private const string AuditIcon = "<g><path d=\"M20,4v12H8V4H20 M20,2H8C6.9,2,6,2.9,6,4v12c0,1.1,0.9,2,2,2h12c1.1,0,2-0.9,2-2V4C22,2.9,21.1,2,20,2L20,2z M12.47,14 L9,10.5l1.4-1.41l2.07,2.08L17.6,6L19,7.41L12.47,14z M4,6H2v14c0,1.1,0.9,2,2,2h14v-2H4V6z\"/><path d=\"M0,0h24v24H0V0z\" fill=\"none\"/></g>";
-        private const string AddIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>";
+        private const string CleaningIcon = Icons.Material.Filled.CleaningServices;
+        private const string AuditIcon = Icons.Material.Outlined.LibraryAddCheck;
+        private const string AddIcon = Icons.Material.Filled.Add;
         #endregion :: Page Variable Declaration End
 
         [CascadingParameter]

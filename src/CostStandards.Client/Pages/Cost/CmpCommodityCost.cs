@@ -32,7 +32,7 @@ namespace CostStandards.Client.Pages.Cost
         string maxYear { get; set; }
 
         private const string CommodityIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M20 2H4c-1 0-2 .9-2 2v3.01c0 .72.43 1.34 1 1.69V20c0 1.1 1.1 2 2 2h14c.9 0 2-.9 2-2V8.7c.57-.35 1-.97 1-1.69V4c0-1.1-1-2-2-2zm-5 12H9v-2h6v2zm5-7H4V4l16-.02V7z\"/>";
-        private const string AddIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>";
+        private const string AddIcon = Icons.Material.Filled.Add;
         private static string EditCellStyle => "background:" + Colors.Blue.Lighten5 + ";";
 
         [CascadingParameter] private Task<AuthenticationState> authenticationState { get; set; }

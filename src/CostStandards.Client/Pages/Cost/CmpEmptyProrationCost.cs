@@ -37,7 +37,7 @@ namespace CostStandards.Client.Pages.Cost
         {
             builder.AddMarkupContent(0, "<style>\r\n    .mud-table-root .mud-table-head {\r\n        background-color: #B0BEC5;\r\n    }\r\n</style>\r\n\r\n");
             builder.OpenComponent<PageTitleHeader>(1);
-            builder.AddAttribute(2, "LeftIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M16 17.01V10h-2v7.01h-3L15 21l4-3.99h-3zM9 3L5 6.99h3V14h2V6.99h3L9 3z\"/>");
+            builder.AddAttribute(2, "LeftIcon", Icons.Material.Filled.SwapVert);
             builder.AddAttribute(3, "Title", "Empty Proration Cost");
             builder.AddAttribute(4, "HasYearSelection", true);
             builder.AddAttribute(5, "SelectedYear", selectedYear);
@@ -46,7 +46,7 @@ namespace CostStandards.Client.Pages.Cost
             builder.AddAttribute(8, "HasRightIcon", true);
             builder.AddAttribute(9, "RightIconTooltipText", "View Empty Proration Audit");
             builder.AddAttribute(10, "RightIconHrefValue", "/AuditEmptyProration");
-            builder.AddAttribute(11, "RightIcon", "<g><path d=\"M20,4v12H8V4H20 M20,2H8C6.9,2,6,2.9,6,4v12c0,1.1,0.9,2,2,2h12c1.1,0,2-0.9,2-2V4C22,2.9,21.1,2,20,2L20,2z M12.47,14 L9,10.5l1.4-1.41l2.07,2.08L17.6,6L19,7.41L12.47,14z M4,6H2v14c0,1.1,0.9,2,2,2h14v-2H4V6z\"/><path d=\"M0,0h24v24H0V0z\" fill=\"none\"/></g>");
+            builder.AddAttribute(11, "RightIcon", Icons.Material.Outlined.LibraryAddCheck);
             builder.CloseComponent();
 
             builder.OpenComponent<MudTable<EmptyProrationCost>>(13);
@@ -106,7 +106,7 @@ namespace CostStandards.Client.Pages.Cost
                 builder.AddAttribute(53, "ChildContent", (RenderFragment)(td =>
                 {
                     td.OpenComponent<MudIcon>(54);
-                    td.AddAttribute(55, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M7 10l5 5 5-5z\"/>");
+                    td.AddAttribute(55, "Icon", Icons.Material.Filled.ArrowDropDown);
                     td.AddAttribute(56, "Size", Size.Small);
                     td.AddAttribute(57, "Color", Color.Secondary);
                     td.CloseComponent();
@@ -122,7 +122,7 @@ namespace CostStandards.Client.Pages.Cost
                 builder.AddAttribute(62, "ChildContent", (RenderFragment)(td =>
                 {
                     td.OpenComponent<MudIcon>(63);
-                    td.AddAttribute(64, "Icon", "<path d=\"M14 7l-5 5 5 5V7z\"/><path d=\"M24 0v24H0V0h24z\" fill=\"none\"/>");
+                    td.AddAttribute(64, "Icon", Icons.Material.Filled.ArrowLeft);
                     td.AddAttribute(65, "Size", Size.Small);
                     td.AddAttribute(66, "Color", Color.Primary);
                     td.CloseComponent();
@@ -156,7 +156,7 @@ namespace CostStandards.Client.Pages.Cost
                     td.AddAttribute(87, "ChildContent", (RenderFragment)(tip =>
                     {
                         tip.OpenComponent<MudIconButton>(88);
-                        tip.AddAttribute(89, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
+                        tip.AddAttribute(89, "Icon", Icons.Material.Filled.Edit);
                         tip.AddAttribute(90, "Color", Color.Secondary);
                         tip.AddAttribute(91, "Size", Size.Small);
                         tip.AddAttribute(92, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => EditButtonClick(context)));
@@ -233,7 +233,7 @@ namespace CostStandards.Client.Pages.Cost
                     stack.AddAttribute(166, "Variant", Variant.Filled);
                     stack.AddAttribute(167, "Size", Size.Small);
                     stack.AddAttribute(168, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Cancel(context)));
-                    stack.AddAttribute(169, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M12 2C6.47 2 2 6.47 2 12s4.47 10 10 10 10-4.47 10-10S17.53 2 12 2zm5 13.59L15.59 17 12 13.41 8.41 17 7 15.59 10.59 12 7 8.41 8.41 7 12 10.59 15.59 7 17 8.41 13.41 12 17 15.59z\"/>");
+                    stack.AddAttribute(169, "StartIcon", Icons.Material.Filled.Cancel);
                     stack.AddAttribute(170, "Color", Color.Secondary);
                     stack.AddAttribute(171, "ChildContent", (RenderFragment)(button => button.AddContent(172, "Cancel")));
                     stack.CloseComponent();
@@ -242,7 +242,7 @@ namespace CostStandards.Client.Pages.Cost
                     stack.AddAttribute(175, "Variant", Variant.Filled);
                     stack.AddAttribute(176, "Size", Size.Small);
                     stack.AddAttribute(177, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Save()));
-                    stack.AddAttribute(178, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M17 3H5c-1.11 0-2 .9-2 2v14c0 1.1.89 2 2 2h14c1.1 0 2-.9 2-2V7l-4-4zm-5 16c-1.66 0-3-1.34-3-3s1.34-3 3-3 3 1.34 3 3-1.34 3-3 3zm3-10H5V5h10v4z\"/>");
+                    stack.AddAttribute(178, "StartIcon", Icons.Material.Filled.Save);
                     stack.AddAttribute(179, "Color", Color.Secondary);
                     stack.AddAttribute(180, "ChildContent", (RenderFragment)(button => button.AddContent(181, "Save")));
                     stack.CloseComponent();

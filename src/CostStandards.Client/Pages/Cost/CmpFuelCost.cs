@@ -41,7 +41,7 @@ namespace CostStandards.Client.Pages.Cost
             builder.AddMarkupContent(0, "<style>\r\n    .mud-table-root .mud-table-head {\r\n        background-color: #B0BEC5;\r\n    }\r\n</style>\r\n\r\n");
 
             builder.OpenComponent<PageTitleHeader>(1);
-            builder.AddAttribute(2, "LeftIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"m19.77 7.23.01-.01-3.72-3.72L15 4.56l2.11 2.11c-.94.36-1.61 1.26-1.61 2.33 0 1.38 1.12 2.5 2.5 2.5.36 0 .69-.08 1-.21v7.21c0 .55-.45 1-1 1s-1-.45-1-1V14c0-1.1-.9-2-2-2h-1V5c0-1.1-.9-2-2-2H6c-1.1 0-2 .9-2 2v16h10v-7.5h1.5v5c0 1.38 1.12 2.5 2.5 2.5s2.5-1.12 2.5-2.5V9c0-.69-.28-1.32-.73-1.77zM12 10H6V5h6v5zm6 0c-.55 0-1-.45-1-1s.45-1 1-1 1 .45 1 1-.45 1-1 1z\"/>");
+            builder.AddAttribute(2, "LeftIcon", Icons.Material.Filled.LocalGasStation);
             builder.AddAttribute(3, "Title", "Fuel Cost");
             builder.AddAttribute(4, "HasYearSelection", true);
             builder.AddAttribute(5, "SelectedYear", selectedYear);
@@ -50,7 +50,7 @@ namespace CostStandards.Client.Pages.Cost
             builder.AddAttribute(8, "HasRightIcon", true);
             builder.AddAttribute(9, "RightIconTooltipText", "View Fuel Audit");
             builder.AddAttribute(10, "RightIconHrefValue", "/AuditFuel");
-            builder.AddAttribute(11, "RightIcon", "<g><path d=\"M20,4v12H8V4H20 M20,2H8C6.9,2,6,2.9,6,4v12c0,1.1,0.9,2,2,2h12c1.1,0,2-0.9,2-2V4C22,2.9,21.1,2,20,2L20,2z M12.47,14 L9,10.5l1.4-1.41l2.07,2.08L17.6,6L19,7.41L12.47,14z M4,6H2v14c0,1.1,0.9,2,2,2h14v-2H4V6z\"/><path d=\"M0,0h24v24H0V0z\" fill=\"none\"/></g>");
+            builder.AddAttribute(11, "RightIcon", Icons.Material.Outlined.LibraryAddCheck);
             builder.CloseComponent();
 
             if (rowToEdit.showSavedSuccess)

@@ -49,7 +49,7 @@ namespace CostStandards.Client.Pages.Cost
             builder.AddMarkupContent(0, "<style>\r\n    .mud-table-root .mud-table-head {\r\n        background-color: #B0BEC5;\r\n    }\r\n</style>\r\n\r\n");
 
             builder.OpenComponent<PageTitleHeader>(1);
-            builder.AddAttribute(2, "LeftIcon", "<g><rect fill=\"none\" height=\"24\" width=\"24\"/><path d=\"M9.78,11.16l-1.42,1.42c-0.68-0.69-1.34-1.58-1.79-2.94l1.94-0.49C8.83,10.04,9.28,10.65,9.78,11.16z M11,6L7,2L3,6h3.02 C6.04,6.81,6.1,7.54,6.21,8.17l1.94-0.49C8.08,7.2,8.03,6.63,8.02,6H11z M21,6l-4-4l-4,4h2.99c-0.1,3.68-1.28,4.75-2.54,5.88 c-0.5,0.44-1.01,0.92-1.45,1.55c-0.34-0.49-0.73-0.88-1.13-1.24L9.46,13.6C10.39,14.45,11,15.14,11,17c0,0,0,0,0,0h0v5h2v-5 c0,0,0,0,0,0c0-2.02,0.71-2.66,1.79-3.63c1.38-1.24,3.08-2.78,3.2-7.37H21z\"/></g>");
+            builder.AddAttribute(2, "LeftIcon", Icons.Material.Filled.AltRoute);
             builder.AddAttribute(3, "Title", "Interchange Port Cost");
             builder.AddAttribute(4, "HasYearSelection", true);
             builder.AddAttribute(5, "SelectedYear", selectedYear);
@@ -58,7 +58,7 @@ namespace CostStandards.Client.Pages.Cost
             builder.AddAttribute(8, "HasRightIcon", true);
             builder.AddAttribute(9, "RightIconTooltipText", "View Interchange Port Audit");
             builder.AddAttribute(10, "RightIconHrefValue", "/AuditInterchangePort");
-            builder.AddAttribute(11, "RightIcon", "<g><path d=\"M20,4v12H8V4H20 M20,2H8C6.9,2,6,2.9,6,4v12c0,1.1,0.9,2,2,2h12c1.1,0,2-0.9,2-2V4C22,2.9,21.1,2,20,2L20,2z M12.47,14 L9,10.5l1.4-1.41l2.07,2.08L17.6,6L19,7.41L12.47,14z M4,6H2v14c0,1.1,0.9,2,2,2h14v-2H4V6z\"/><path d=\"M0,0h24v24H0V0z\" fill=\"none\"/></g>");
+            builder.AddAttribute(11, "RightIcon", Icons.Material.Outlined.LibraryAddCheck);
             builder.CloseComponent();
 
             if (rowToEdit.showSavedSuccess)

@@ -59,13 +59,13 @@ namespace CostStandards.Client.Pages.Cost
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            const string filterIcon = "<g><path d=\"M0,0h24 M24,24H0\" fill=\"none\"/><path d=\"M4.25,5.61C6.27,8.2,10,13,10,13v6c0,0.55,0.45,1,1,1h2c0.55,0,1-0.45,1-1v-6c0,0,3.72-4.8,5.74-7.39 C20.25,4.95,19.78,4,18.95,4H5.04C4.21,4,3.74,4.95,4.25,5.61z\"/><path d=\"M0,0h24v24H0V0z\" fill=\"none\"/></g>";
+            const string filterIcon = Icons.Material.Filled.FilterAlt;
             var headerStyle = "background-color:" + Colors.BlueGray.Lighten3 + ";";
 
             builder.AddMarkupContent(0, "<style>\r\n    .mud-table-root .mud-table-head {\r\n        background-color: #B0BEC5;\r\n    }\r\n</style>\r\n\r\n");
 
             builder.OpenComponent<PageTitleHeader>(1);
-            builder.AddAttribute(2, "LeftIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M12 2C8.13 2 5 5.13 5 9c0 5.25 7 13 7 13s7-7.75 7-13c0-3.87-3.13-7-7-7zm0 9.5c-1.38 0-2.5-1.12-2.5-2.5s1.12-2.5 2.5-2.5 2.5 1.12 2.5 2.5-1.12 2.5-2.5 2.5z\"/>");
+            builder.AddAttribute(2, "LeftIcon", Icons.Material.Filled.Place);
             builder.AddAttribute(3, "Title", "Location Cost");
             builder.AddAttribute(4, "HasYearSelection", true);
             builder.AddAttribute(5, "SelectedYear", selectedYear);
@@ -74,7 +74,7 @@ namespace CostStandards.Client.Pages.Cost
             builder.AddAttribute(8, "HasRightIcon", true);
             builder.AddAttribute(9, "RightIconTooltipText", "View Location Audit");
             builder.AddAttribute(10, "RightIconHrefValue", "/AuditLocation");
-            builder.AddAttribute(11, "RightIcon", "<g><path d=\"M20,4v12H8V4H20 M20,2H8C6.9,2,6,2.9,6,4v12c0,1.1,0.9,2,2,2h12c1.1,0,2-0.9,2-2V4C22,2.9,21.1,2,20,2L20,2z M12.47,14 L9,10.5l1.4-1.41l2.07,2.08L17.6,6L19,7.41L12.47,14z M4,6H2v14c0,1.1,0.9,2,2,2h14v-2H4V6z\"/><path d=\"M0,0h24v24H0V0z\" fill=\"none\"/></g>");
+            builder.AddAttribute(11, "RightIcon", Icons.Material.Outlined.LibraryAddCheck);
             builder.CloseComponent();
             builder.AddMarkupContent(12, "\r\n\r\n");
 
@@ -105,7 +105,7 @@ namespace CostStandards.Client.Pages.Cost
                         {
                             locationStackBuilder.OpenComponent<MudAutocomplete<LocationCost>>(33);
                             locationStackBuilder.AddAttribute(34, "Variant", Variant.Outlined);
-                            locationStackBuilder.AddAttribute(35, "AdornmentIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M15.5 14h-.79l-.28-.27C15.41 12.59 16 11.11 16 9.5 16 5.91 13.09 3 9.5 3S3 5.91 3 9.5 5.91 16 9.5 16c1.61 0 3.09-.59 4.23-1.57l.27.28v.79l5 4.99L20.49 19l-4.99-5zm-6 0C7.01 14 5 11.99 5 9.5S7.01 5 9.5 5 14 7.01 14 9.5 11.99 14 9.5 14z\"/>");
+                            locationStackBuilder.AddAttribute(35, "AdornmentIcon", Icons.Material.Filled.Search);
                             locationStackBuilder.AddAttribute(36, "AdornmentColor", Color.Secondary);
                             locationStackBuilder.AddAttribute(37, "Margin", Margin.Dense);
                             locationStackBuilder.AddAttribute(38, "MaxItems", (int?)20);
@@ -315,7 +315,7 @@ namespace CostStandards.Client.Pages.Cost
                     rowBuilder.AddAttribute(156, "ChildContent", (RenderFragment)(tdBuilder =>
                     {
                         tdBuilder.OpenComponent<MudIcon>(157);
-                        tdBuilder.AddAttribute(158, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M7 10l5 5 5-5z\"/>");
+                        tdBuilder.AddAttribute(158, "Icon", Icons.Material.Filled.ArrowDropDown);
                         tdBuilder.AddAttribute(159, "Size", Size.Small);
                         tdBuilder.AddAttribute(160, "Color", Color.Secondary);
                         tdBuilder.CloseComponent();
@@ -331,7 +331,7 @@ namespace CostStandards.Client.Pages.Cost
                     rowBuilder.AddAttribute(165, "ChildContent", (RenderFragment)(tdBuilder =>
                     {
                         tdBuilder.OpenComponent<MudIcon>(166);
-                        tdBuilder.AddAttribute(167, "Icon", "<path d=\"M14 7l-5 5 5 5V7z\"/><path d=\"M24 0v24H0V0h24z\" fill=\"none\"/>");
+                        tdBuilder.AddAttribute(167, "Icon", Icons.Material.Filled.ArrowLeft);
                         tdBuilder.AddAttribute(168, "Size", Size.Small);
                         tdBuilder.AddAttribute(169, "Color", Color.Primary);
                         tdBuilder.CloseComponent();
@@ -375,7 +375,7 @@ namespace CostStandards.Client.Pages.Cost
                         tdBuilder.AddAttribute(192, "ChildContent", (RenderFragment)(tooltipBuilder =>
                         {
                             tooltipBuilder.OpenComponent<MudIconButton>(193);
-                            tooltipBuilder.AddAttribute(194, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>");
+                            tooltipBuilder.AddAttribute(194, "Icon", Icons.Material.Filled.Edit);
                             tooltipBuilder.AddAttribute(195, "Color", Color.Secondary);
                             tooltipBuilder.AddAttribute(196, "Size", Size.Small);
                             tooltipBuilder.AddAttribute(197, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => EditButtonClick(context)));
@@ -536,7 +536,7 @@ namespace CostStandards.Client.Pages.Cost
                                 actionsBuilder.AddAttribute(273, "Variant", Variant.Filled);
                                 actionsBuilder.AddAttribute(274, "Size", Size.Small);
                                 actionsBuilder.AddAttribute(275, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Cancel(context)));
-                                actionsBuilder.AddAttribute(276, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M12 2C6.47 2 2 6.47 2 12s4.47 10 10 10 10-4.47 10-10S17.53 2 12 2zm5 13.59L15.59 17 12 13.41 8.41 17 7 15.59 10.59 12 7 8.41 8.41 7 12 10.59 15.59 7 17 8.41 13.41 12 17 15.59z\"/>");
+                                actionsBuilder.AddAttribute(276, "StartIcon", Icons.Material.Filled.Cancel);
                                 actionsBuilder.AddAttribute(277, "Color", Color.Secondary);
                                 actionsBuilder.AddAttribute(278, "ChildContent", (RenderFragment)(buttonBuilder =>
                                 {
@@ -549,7 +549,7 @@ namespace CostStandards.Client.Pages.Cost
                                 actionsBuilder.AddAttribute(282, "Variant", Variant.Filled);
                                 actionsBuilder.AddAttribute(283, "Size", Size.Small);
                                 actionsBuilder.AddAttribute(284, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Save()));
-                                actionsBuilder.AddAttribute(285, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M17 3H5c-1.11 0-2 .9-2 2v14c0 1.1.89 2 2 2h14c1.1 0 2-.9 2-2V7l-4-4zm-5 16c-1.66 0-3-1.34-3-3s1.34-3 3-3 3 1.34 3 3-1.34 3-3 3zm3-10H5V5h10v4z\"/>");
+                                actionsBuilder.AddAttribute(285, "StartIcon", Icons.Material.Filled.Save);
                                 actionsBuilder.AddAttribute(286, "Color", Color.Secondary);
                                 actionsBuilder.AddAttribute(287, "ChildContent", (RenderFragment)(buttonBuilder =>
                                 {
@@ -579,7 +579,7 @@ namespace CostStandards.Client.Pages.Cost
                 authorizedBuilder.AddAttribute(296, "Style", "position:fixed; bottom:70px;right:20px");
                 authorizedBuilder.AddAttribute(297, "Color", Color.Secondary);
                 authorizedBuilder.AddAttribute(298, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OpenDialog));
-                authorizedBuilder.AddAttribute(299, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>");
+                authorizedBuilder.AddAttribute(299, "StartIcon", Icons.Material.Filled.Add);
                 authorizedBuilder.AddAttribute(300, "Size", Size.Small);
                 authorizedBuilder.CloseComponent();
             }));

@@ -55,7 +55,7 @@ namespace CostStandards.Client.Pages.Cost
         {
             builder.AddMarkupContent(0, "<style>\r\n    .mud-table-root .mud-table-head {\r\n        background-color: #B0BEC5;\r\n    }\r\n</style>\r\n\r\n");
             builder.OpenComponent<PageTitleHeader>(1);
-            builder.AddAttribute(2, "LeftIcon", "<g><path d=\"M0,0h24v24H0V0z\" fill=\"none\"/></g><g><path d=\"M11.99,2C6.47,2,2,6.48,2,12s4.47,10,9.99,10C17.52,22,22,17.52,22,12S17.52,2,11.99,2z M15.29,16.71L11,12.41V7h2v4.59 l3.71,3.71L15.29,16.71z\"/></g>");
+            builder.AddAttribute(2, "LeftIcon", Icons.Material.Filled.AccessTimeFilled);
             builder.AddAttribute(3, "Title", "Hold For Loading Day Cost");
             builder.AddAttribute(4, "HasYearSelection", true);
             builder.AddAttribute(5, "SelectedYear", selectedYear);
@@ -64,7 +64,7 @@ namespace CostStandards.Client.Pages.Cost
             builder.AddAttribute(8, "HasRightIcon", true);
             builder.AddAttribute(9, "RightIconTooltipText", "View Hold For Loading Day Audit");
             builder.AddAttribute(10, "RightIconHrefValue", "/AuditHoldForLoadingDay");
-            builder.AddAttribute(11, "RightIcon", "<g><path d=\"M20,4v12H8V4H20 M20,2H8C6.9,2,6,2.9,6,4v12c0,1.1,0.9,2,2,2h12c1.1,0,2-0.9,2-2V4C22,2.9,21.1,2,20,2L20,2z M12.47,14 L9,10.5l1.4-1.41l2.07,2.08L17.6,6L19,7.41L12.47,14z M4,6H2v14c0,1.1,0.9,2,2,2h14v-2H4V6z\"/><path d=\"M0,0h24v24H0V0z\" fill=\"none\"/></g>");
+            builder.AddAttribute(11, "RightIcon", Icons.Material.Outlined.LibraryAddCheck);
             builder.CloseComponent();
             builder.AddMarkupContent(12, "\r\n\r\n");
 
@@ -331,7 +331,7 @@ namespace CostStandards.Client.Pages.Cost
                 fabBuilder.AddAttribute(197, "Style", "position:fixed; bottom:70px;right:20px");
                 fabBuilder.AddAttribute(198, "Color", Color.Secondary);
                 fabBuilder.AddAttribute(199, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OpenDialog));
-                fabBuilder.AddAttribute(200, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>");
+                fabBuilder.AddAttribute(200, "StartIcon", Icons.Material.Filled.Add);
                 fabBuilder.AddAttribute(201, "Size", Size.Small);
                 fabBuilder.CloseComponent();
             }));

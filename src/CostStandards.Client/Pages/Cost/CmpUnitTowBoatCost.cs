@@ -45,7 +45,7 @@ public class CmpUnitTowBoatCost : ComponentBase
         __builder.AddMarkupContent(0, "<style>\r\n    .mud-table-root .mud-table-head {\r\n        background-color: #B0BEC5;\r\n    }\r\n</style>\r\n\r\n");
 
         __builder.OpenComponent<PageTitleHeader>(1);
-        __builder.AddAttribute(2, "LeftIcon", "<g><rect fill=\"none\" height=\"24\" width=\"24\" y=\"0\"/></g><g><g><path d=\"M20,21c-1.39,0-2.78-0.47-4-1.32c-2.44,1.71-5.56,1.71-8,0C6.78,20.53,5.39,21,4,21H2v2h2c1.38,0,2.74-0.35,4-0.99 c2.52,1.29,5.48,1.29,8,0c1.26,0.65,2.62,0.99,4,0.99h2v-2H20z M3.95,19H4c1.6,0,3.02-0.88,4-2c0.98,1.12,2.4,2,4,2s3.02-0.88,4-2 c0.98,1.12,2.4,2,4,2h0.05l1.9-6.68c0.11-0.37,0.04-1.06-0.66-1.28L20,10.62V6c0-1.1-0.9-2-2-2h-3V1H9v3H6C4.9,4,4,4.9,4,6v4.62 l-1.29,0.42c-0.63,0.19-0.81,0.84-0.66,1.28L3.95,19z M6,6h12v3.97L12,8L6,9.97V6z\"/></g></g>");
+        __builder.AddAttribute(2, "LeftIcon", Icons.Material.Filled.DirectionsBoatFilled);
         __builder.AddAttribute(3, "Title", "Unit Tow Boat Cost");
         __builder.AddAttribute(4, "HasYearSelection", true);
         __builder.AddAttribute(5, "SelectedYear", selectedYear);
@@ -54,7 +54,7 @@ public class CmpUnitTowBoatCost : ComponentBase
         __builder.AddAttribute(8, "HasRightIcon", true);
         __builder.AddAttribute(9, "RightIconTooltipText", "View Unit Tow Boat Audit");
         __builder.AddAttribute(10, "RightIconHrefValue", "/AuditUnitTowBoat");
-        __builder.AddAttribute(11, "RightIcon", "<g><path d=\"M20,4v12H8V4H20 M20,2H8C6.9,2,6,2.9,6,4v12c0,1.1,0.9,2,2,2h12c1.1,0,2-0.9,2-2V4C22,2.9,21.1,2,20,2L20,2z M12.47,14 L9,10.5l1.4-1.41l2.07,2.08L17.6,6L19,7.41L12.47,14z M4,6H2v14c0,1.1,0.9,2,2,2h14v-2H4V6z\"/><path d=\"M0,0h24v24H0V0z\" fill=\"none\"/></g>");
+        __builder.AddAttribute(11, "RightIcon", Icons.Material.Outlined.LibraryAddCheck);
         __builder.CloseComponent();
 
         if (rowToEdit.showSavedSuccess)
@@ -179,7 +179,7 @@ public class CmpUnitTowBoatCost : ComponentBase
             __builder2.AddAttribute(94, "Style", "position:fixed; bottom:70px;right:20px");
             __builder2.AddAttribute(95, "Color", Color.Secondary);
             __builder2.AddAttribute(96, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OpenDialog));
-            __builder2.AddAttribute(97, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>");
+            __builder2.AddAttribute(97, "StartIcon", Icons.Material.Filled.Add);
             __builder2.AddAttribute(98, "Size", Size.Small);
             __builder2.CloseComponent();
         }));

@@ -186,7 +186,7 @@ namespace CostStandards.Client.Pages.Operational
                     {
                         cellBuilder.OpenComponent<MudIcon>(100);
                         cellBuilder.AddAttribute(101, "Size", Size.Small);
-                        cellBuilder.AddAttribute(102, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M9 16.17L4.83 12l-1.42 1.41L9 19 21 7l-1.41-1.41z\"/>");
+                        cellBuilder.AddAttribute(102, "Icon", Icons.Material.Filled.Check);
                         cellBuilder.CloseComponent();
                     }
                 }));

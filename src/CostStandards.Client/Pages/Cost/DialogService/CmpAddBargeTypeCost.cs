@@ -21,9 +21,9 @@ namespace CostStandards.Client.Pages.Cost.DialogService
     [Authorize(Roles = "ADMINISTRATOR,COST_STANDARDS_ADMIN")]
     public class CmpAddBargeTypeCost : ComponentBase
     {
-        private const string TitleIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 5H5c-1.1 0-2 .9-2 2v10c0 1.1.9 2 2 2h14c1.1 0 2-.9 2-2V7c0-1.1-.9-2-2-2zm0 12H5V7h14v10z\"/>";
-        private const string CancelIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M12 2C6.47 2 2 6.47 2 12s4.47 10 10 10 10-4.47 10-10S17.53 2 12 2zm5 13.59L15.59 17 12 13.41 8.41 17 7 15.59 10.59 12 7 8.41 8.41 7 12 10.59 15.59 7 17 8.41 13.41 12 17 15.59z\"/>";
-        private const string SaveIcon = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M17 3H5c-1.11 0-2 .9-2 2v14c0 1.1.89 2 2 2h14c1.1 0 2-.9 2-2V7l-4-4zm-5 16c-1.66 0-3-1.34-3-3s1.34-3 3-3 3 1.34 3 3-1.34 3-3 3zm3-10H5V5h10v4z\"/>";
+        private const string TitleIcon = Icons.Material.Filled.CropLandscape;
+        private const string CancelIcon = Icons.Material.Filled.Cancel;
+        private const string SaveIcon = Icons.Material.Filled.Save;
 
         private List<BargeType> allbargeTypes = new();
         private BargeTypeCost bgTypeCost = new();
