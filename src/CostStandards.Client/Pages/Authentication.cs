@@ -5,12 +5,12 @@ namespace CostStandards.Client.Pages;
 [Route("/authentication/{action}")]
 public class Authentication : ComponentBase
 {
-    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        __builder.OpenComponent<RemoteAuthenticatorView>(0);
-        __builder.AddAttribute(1, "Action", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.String>((global::System.String?)(Action)));
-        __builder.AddAttribute(2, "LogInFailed", new RenderFragment<global::System.String>(LogInFailedFragment));
-        __builder.CloseComponent();
+        builder.OpenComponent<RemoteAuthenticatorView>(0);
+        builder.AddAttribute(1, "Action", Action);
+        builder.AddAttribute(2, "LogInFailed", new RenderFragment<string>(LogInFailedFragment));
+        builder.CloseComponent();
     }
     [Inject]
     private NavigationManager nav { get; set; }

@@ -1,50 +1,35 @@
-#pragma warning disable 1591
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+using MudBlazor;
 
 namespace CostStandards.Client.Shared
 {
-    using global::System;
-    using global::System.Collections.Generic;
-    using global::System.Linq;
-    using global::System.Threading.Tasks;
-    using global::Microsoft.AspNetCore.Components;
-using CostStandards.Client;
-using CostStandards.Client.Shared;
-using CostStandards.Client.Shared.AuditList;
-using CostStandards.Client.Services;
-using CostStandards.Client.StateManagement;
-using MudBlazor;
-    public class EmptyLayout : global::Microsoft.AspNetCore.Components.LayoutComponentBase
+    public class EmptyLayout : LayoutComponentBase
     {
-        #pragma warning disable 1998
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
-            __builder.OpenComponent<global::MudBlazor.MudThemeProvider>(0);
-            __builder.AddAttribute(1, "Theme", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::MudBlazor.MudTheme>(
-            _currentTheme
-            ));
-            __builder.CloseComponent();
-            __builder.AddMarkupContent(2, "\r\n");
-            __builder.OpenComponent<global::MudBlazor.MudLayout>(3);
-            __builder.AddAttribute(4, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
-                __builder2.OpenComponent<global::MudBlazor.MudMainContent>(5);
-                __builder2.AddAttribute(6, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.OpenComponent<global::MudBlazor.MudContainer>(7);
-                    __builder3.AddAttribute(8, "MaxWidth", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::MudBlazor.MaxWidth>(global::MudBlazor.MaxWidth.ExtraSmall));
-                    __builder3.AddAttribute(9, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
-                        __builder4.AddContent(10, 
-                           Body
-                        );
+            builder.OpenComponent<MudThemeProvider>(0);
+            builder.AddAttribute(1, "Theme", _currentTheme);
+            builder.CloseComponent();
+            builder.AddMarkupContent(2, "\r\n");
+            builder.OpenComponent<MudLayout>(3);
+            builder.AddAttribute(4, "ChildContent", (RenderFragment)((layout) => {
+                layout.OpenComponent<MudMainContent>(5);
+                layout.AddAttribute(6, "ChildContent", (RenderFragment)((main) => {
+                    main.OpenComponent<MudContainer>(7);
+                    main.AddAttribute(8, "MaxWidth", MaxWidth.ExtraSmall);
+                    main.AddAttribute(9, "ChildContent", (RenderFragment)((container) => {
+                        container.AddContent(10, Body);
                     }
                     ));
-                    __builder3.CloseComponent();
+                    main.CloseComponent();
                 }
                 ));
-                __builder2.CloseComponent();
+                layout.CloseComponent();
             }
             ));
-            __builder.CloseComponent();
+            builder.CloseComponent();
         }
-        #pragma warning restore 1998
     
 
     MudTheme _currentTheme = new MudTheme();
@@ -82,4 +67,3 @@ using MudBlazor;
     }
     }
 }
-#pragma warning restore 1591

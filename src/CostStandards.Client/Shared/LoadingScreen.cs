@@ -1,50 +1,37 @@
-#pragma warning disable 1591
+using CostStandards.Client.Services;
+using CostStandards.Client.StateManagement;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
+using Microsoft.Extensions.Options;
 
 namespace CostStandards.Client.Shared
 {
-    using global::System;
-    using global::System.Collections.Generic;
-    using global::System.Linq;
-    using global::System.Threading.Tasks;
-    using global::Microsoft.AspNetCore.Components;
-using CostStandards.Client;
-using CostStandards.Client.Shared;
-using CostStandards.Client.Shared.AuditList;
-using CostStandards.Client.Services;
-using CostStandards.Client.StateManagement;
-using Microsoft.AspNetCore.Components.Authorization;
-using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
-using Microsoft.Extensions.Options;
-    [global::Microsoft.AspNetCore.Components.LayoutAttribute(typeof(EmptyLayout))]
-    public class LoadingScreen : global::Microsoft.AspNetCore.Components.ComponentBase
+    [Layout(typeof(EmptyLayout))]
+    public class LoadingScreen : ComponentBase
     {
         private bool isLoaded;
-        #pragma warning disable 1998
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             if (isLoaded)
             {
-                __builder.AddContent(0, 
-       ChildContent
-                );
+                builder.AddContent(0, ChildContent);
             }
             else
             {
-                __builder.OpenElement(1, "div");
-                __builder.AddAttribute(2, "style", "position:absolute; top:30vh; width:100%; text-align:center");
-                __builder.AddMarkupContent(3, "<h1>Cost Standards</h1>\r\n        ");
-                __builder.OpenElement(4, "div");
-                __builder.AddAttribute(5, "style", "display:flex; gap:10px; justify-content:center; align-items:center");
-                __builder.AddMarkupContent(6, "<div class=\"spinner-border\" role=\"status\"></div>\r\n            ");
-                __builder.AddContent(7, 
-              message
-                );
-                __builder.CloseElement();
-                __builder.CloseElement();
+                builder.OpenElement(1, "div");
+                builder.AddAttribute(2, "style", "position:absolute; top:30vh; width:100%; text-align:center");
+                builder.AddMarkupContent(3, "<h1>Cost Standards</h1>\r\n        ");
+                builder.OpenElement(4, "div");
+                builder.AddAttribute(5, "style", "display:flex; gap:10px; justify-content:center; align-items:center");
+                builder.AddMarkupContent(6, "<div class=\"spinner-border\" role=\"status\"></div>\r\n            ");
+                builder.AddContent(7, message);
+                builder.CloseElement();
+                builder.CloseElement();
             }
         }
-        #pragma warning restore 1998
-        
+
     [CascadingParameter]
     protected Task<AuthenticationState> AuthenticationStateTask { get; set; }
 
@@ -67,11 +54,6 @@ using Microsoft.Extensions.Options;
                     await LoadData();
             }
         }
-        catch (Exception ex)
-        {
-            string exception = ex.Message;
-            throw;
-        }
         finally
         {
             isLoaded = true;
@@ -92,13 +74,12 @@ using Microsoft.Extensions.Options;
         }
     }
 
-        [global::Microsoft.AspNetCore.Components.InjectAttribute] private IOptionsSnapshot<RemoteAuthenticationOptions<ApiAuthorizationProviderOptions>> Options { get; set; }
-        [global::Microsoft.AspNetCore.Components.InjectAttribute] private NavigationManager nav { get; set; }
-        [global::Microsoft.AspNetCore.Components.InjectAttribute] private ApiManagerService _client { get; set; }
-        [global::Microsoft.AspNetCore.Components.InjectAttribute] private UserState _user { get; set; }
-        [global::Microsoft.AspNetCore.Components.InjectAttribute] private UserData _data { get; set; }
+        [Inject] private IOptionsSnapshot<RemoteAuthenticationOptions<ApiAuthorizationProviderOptions>> Options { get; set; }
+        [Inject] private NavigationManager nav { get; set; }
+        [Inject] private ApiManagerService _client { get; set; }
+        [Inject] private UserState _user { get; set; }
+        [Inject] private UserData _data { get; set; }
 
         private string message = "";
     }
 }
-#pragma warning restore 1591
