@@ -20,12 +20,12 @@ namespace CostStandards.Client.Pages
         UserResponse UserRespSelected = new UserResponse();
         List<EmployeeInformation> emps = new List<EmployeeInformation>();
         List<AdGrps> Grps = new List<AdGrps>();
-        private MudAutocomplete<EmployeeInformation> mudauto;
+        private MudAutocomplete<EmployeeInformation> employeeAutocomplete;
         private MudTabs tabs;
         private bool _loading;
         private bool _loadingProgressBar;
-        private EmployeeInformation value1;
-        private string value { get; set; }
+        private EmployeeInformation selectedEmployee;
+        private string selectedGroupId { get; set; }
         List<FuelCost> fuelCost;
         bool isDisabled;
         protected override async Task OnInitializedAsync()
@@ -68,7 +68,7 @@ namespace CostStandards.Client.Pages
         private async Task GetUsersByGroupId(string GrpId)
         {
             _loading = true;
-            UserResp = await api.GetUsersByAdGroup(value);
+            UserResp = await api.GetUsersByAdGroup(selectedGroupId);
             _loading = false;
         }
         private async Task GetAdGroups()
@@ -77,16 +77,16 @@ namespace CostStandards.Client.Pages
         }
         private async Task AddUserToGroup()
         {
-            if (value1 == null)
+            if (selectedEmployee == null)
             {
                 return;
             }
 
             _loading = true;
 
-            UserRespSelected = await api.GetUserAdByEmail(value1.email);
-            await api.AddUserToAdGroupAsync(UserRespSelected.id, value);
-            UserResp = await api.GetUsersByAdGroup(value);
+            UserRespSelected = await api.GetUserAdByEmail(selectedEmployee.email);
+            await api.AddUserToAdGroupAsync(UserRespSelected.id, selectedGroupId);
+            UserResp = await api.GetUsersByAdGroup(selectedGroupId);
 
             tabs.ActivatePanel(0, false);
 
@@ -96,7 +96,7 @@ namespace CostStandards.Client.Pages
 
         private async Task RemoveUserFromGroup(UserResponse _usr)
         {
-            var grp = Grps.FirstOrDefault(x => x.Id == value);
+            var grp = Grps.FirstOrDefault(x => x.Id == selectedGroupId);
             var result = await DialogService.ShowMessageBox(
         "Warning",
         "Are you sure you wish to remove this user from the " + grp.GroupName + " group ? ",
@@ -108,8 +108,8 @@ namespace CostStandards.Client.Pages
                 _loading = true;
 
                 UserRespSelected = await api.GetUserAdByEmail(_usr.mail);
-                await api.RemoveUserFromAdGroupAsync(UserRespSelected.id, value);
-                UserResp = await api.GetUsersByAdGroup(value);
+                await api.RemoveUserFromAdGroupAsync(UserRespSelected.id, selectedGroupId);
+                UserResp = await api.GetUsersByAdGroup(selectedGroupId);
 
                 tabs.ActivatePanel(0, false);
                 StateHasChanged();
@@ -119,7 +119,7 @@ namespace CostStandards.Client.Pages
 
 
         }
-        private async Task<IEnumerable<EmployeeInformation>> Search1(string value, CancellationToken token)
+        private async Task<IEnumerable<EmployeeInformation>> SearchEmployees(string value, CancellationToken token)
         {
             if (string.IsNullOrEmpty(value))
             {

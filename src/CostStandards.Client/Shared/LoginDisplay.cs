@@ -21,7 +21,7 @@ namespace CostStandards.Client.Shared {
         [Inject] private IJSRuntime JS { get; set; }
         [Inject] private IOptionsSnapshot<RemoteAuthenticationOptions<ApiAuthorizationProviderOptions>> Options { get; set; }
         [Inject] private NavigationManager nav { get; set; }
-        private string email { get; set; }
+        private string greeting { get; set; }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder) {
             builder.OpenComponent<MudToolBar>(0);
@@ -32,7 +32,7 @@ namespace CostStandards.Client.Shared {
                 toolbar.OpenComponent<AuthorizeView>(4);
                 toolbar.AddAttribute(5, "Authorized", (RenderFragment<AuthenticationState>)(context => authorized => {
                     authorized.OpenElement(6, "strong");
-                    authorized.AddContent(7, email);
+                    authorized.AddContent(7, greeting);
                     authorized.CloseElement();
                     authorized.AddMarkupContent(8, "\r\n            ");
                     authorized.OpenComponent<MudTooltip>(9);
@@ -80,7 +80,7 @@ namespace CostStandards.Client.Shared {
 
         protected override async Task OnInitializedAsync() {
             await Task.Delay(1);
-            email = "Hello, " + this.State?.GetCurrentUser()?.fName;
+            greeting = "Hello, " + this.State?.GetCurrentUser()?.fName;
         }
     }
 }

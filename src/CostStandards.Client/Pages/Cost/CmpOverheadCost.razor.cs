@@ -96,16 +96,16 @@ namespace CostStandards.Client.Pages.Cost
 
         private async Task<List<OverheadCost>> GetAllOverheadCosts()
         {
-            List<OverheadCost> tsCosts = new List<OverheadCost>();
+            List<OverheadCost> overheadCosts = new List<OverheadCost>();
             try
             {
-                tsCosts = await api.GetAllOverheadCosts();
+                overheadCosts = await api.GetAllOverheadCosts();
             }
             catch (Exception e)
             {
                 _ = e.Message;
             }
-            return tsCosts;
+            return overheadCosts;
         }
 
         private void SelectedYearChange(string year)

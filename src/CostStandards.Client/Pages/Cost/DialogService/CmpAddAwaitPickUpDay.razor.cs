@@ -77,8 +77,8 @@ namespace CostStandards.Client.Pages.Cost.DialogService
                 awaitPickupDayDetails.year = int.Parse(selectedYear);
                 awaitPickupDayDetails.userEmail = State?.GetCurrentUser()?.email;
 
-                var awaitPickupRetponse = await api.UpsertAwaitPickupDays(awaitPickupDayDetails);
-                if (!awaitPickupRetponse)
+                var awaitPickupResponse = await api.UpsertAwaitPickupDays(awaitPickupDayDetails);
+                if (!awaitPickupResponse)
                 {
                     awaitPickupDayDetails.id = Guid.Empty;
                 }
