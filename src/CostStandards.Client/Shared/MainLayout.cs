@@ -31,8 +31,8 @@ namespace CostStandards.Client.Shared
             builder.CloseComponent();
             builder.AddMarkupContent(2, "\r\n");
             builder.OpenComponent<MudDialogProvider>(3);
-            builder.AddAttribute(4, "FullWidth", (bool?)true);
-            builder.AddAttribute(5, "MaxWidth", (MaxWidth?)MaxWidth.Small);
+            builder.AddAttribute(4, "FullWidth", true);
+            builder.AddAttribute(5, "MaxWidth", MaxWidth.Small);
             builder.CloseComponent();
             builder.OpenComponent<MudPopoverProvider>(52);
             builder.CloseComponent();
@@ -52,7 +52,7 @@ namespace CostStandards.Client.Shared
                     appBar.OpenComponent<MudStack>(16);
                     appBar.AddAttribute(17, "Row", true);
                     appBar.AddAttribute(18, "Spacing", 5);
-                    appBar.AddAttribute(19, "AlignItems", (AlignItems?)AlignItems.Center);
+                    appBar.AddAttribute(19, "AlignItems", AlignItems.Center);
                     appBar.AddAttribute(20, "ChildContent", (RenderFragment)(stack =>
                     {
                         stack.OpenComponent<MudIconButton>(21);

@@ -39,7 +39,7 @@ namespace CostStandards.Client.Shared
             {
                 paper.OpenComponent<MudStack>(4);
                 paper.AddAttribute(5, "Row", true);
-                paper.AddAttribute(6, "AlignItems", (AlignItems?)AlignItems.Center);
+                paper.AddAttribute(6, "AlignItems", AlignItems.Center);
                 paper.AddAttribute(7, "ChildContent", (RenderFragment)(stack =>
                 {
                     stack.OpenComponent<MudIcon>(8);

@@ -106,9 +106,8 @@ namespace CostStandards.Client.Pages.Cost
             {
                 prop.SetValue(selectedModelForEdit, Convert.ToDecimal(value));
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                var exception = e.Message;
             }
             StateHasChanged();
         }
@@ -222,9 +221,8 @@ namespace CostStandards.Client.Pages.Cost
 
 
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string message = e.Message;
             }
 
             return bargeTypeCost;
@@ -250,9 +248,8 @@ namespace CostStandards.Client.Pages.Cost
                 {
                     clickedRecord.Item.showDetails = !clickedRecord.Item.showDetails;
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-                    var exception = e.Message;
                 }
             }
 
@@ -342,7 +339,7 @@ namespace CostStandards.Client.Pages.Cost
                 }
             }
 
-            isAddDisabled = (missingBargeTypes.Count == 0 || selectedYear != maxYear) ? true : false;
+            isAddDisabled = missingBargeTypes.Count == 0 || selectedYear != maxYear;
             cleanUpDisplayGrid();
 
         }

@@ -128,9 +128,8 @@ namespace CostStandards.Client.Pages.Cost
             }
             catch (Exception ex)
             {
-                var m = ex.Message;
                 _loading = false;
-                Snackbar.Add($"Loading the cleaning costs failed: {m}", Severity.Error);
+                Snackbar.Add($"Loading the cleaning costs failed: {ex.Message}", Severity.Error);
                 StateHasChanged();
             }
         }
@@ -159,8 +158,7 @@ namespace CostStandards.Client.Pages.Cost
             }
             catch (Exception ex)
             {
-                var m = ex.Message;
-                Snackbar.Add($"Loading the cleaning costs failed: {m}", Severity.Error);
+                Snackbar.Add($"Loading the cleaning costs failed: {ex.Message}", Severity.Error);
             }
             return cleaningCost;
         }
@@ -190,7 +188,7 @@ namespace CostStandards.Client.Pages.Cost
 
             cst.userEmail = State?.GetCurrentUser()?.email;
             var result = await api.UpsertCleaningCost(cst);
-            rowToEdit.showSavedFailure = result ? false : true;
+            rowToEdit.showSavedFailure = !result;
             rowToEdit.showSavedSuccess = result;
             cleaningCostFilter = cleaningCost?.Where(x => x.riverCode == cst.riverCode).Where(x => x.year.ToString() == selectedYear).ToList();
             isAddDisabled = false;

@@ -51,7 +51,7 @@ namespace CostStandards.Client.Pages.Cost
 
             builder.OpenComponent<MudTable<EmptyProrationCost>>(13);
             builder.AddAttribute(14, "SortLabel", "Sort By");
-            builder.AddAttribute(15, "Items", (IEnumerable<EmptyProrationCost>)filterEmptyProrationCosts);
+            builder.AddAttribute(15, "Items", filterEmptyProrationCosts);
             builder.AddAttribute(16, "Hover", true);
             builder.AddAttribute(17, "Elevation", 3);
             builder.AddAttribute(18, "Loading", _loading);
@@ -223,10 +223,10 @@ namespace CostStandards.Client.Pages.Cost
             if (context.showEdit && context.showDetails)
             {
                 builder.OpenComponent<MudStack>(159);
-                builder.AddAttribute(160, "AlignItems", (AlignItems?)AlignItems.End);
+                builder.AddAttribute(160, "AlignItems", AlignItems.End);
                 builder.AddAttribute(161, "Spacing", 2);
                 builder.AddAttribute(162, "Row", true);
-                builder.AddAttribute(163, "Justify", (Justify?)Justify.FlexEnd);
+                builder.AddAttribute(163, "Justify", Justify.FlexEnd);
                 builder.AddAttribute(164, "ChildContent", (RenderFragment)(stack =>
                 {
                     stack.OpenComponent<MudButton>(165);
@@ -356,9 +356,8 @@ namespace CostStandards.Client.Pages.Cost
             {
                 prop!.SetValue(selectedModelForEdit, Convert.ToDecimal(value));
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string message = e.Message;
             }
             StateHasChanged();
         }
@@ -432,9 +431,8 @@ namespace CostStandards.Client.Pages.Cost
                 {
                     clickedRecord.Item.showDetails = !clickedRecord.Item.showDetails;
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
-                    string message = e.Message;
                 }
 
             }

@@ -228,9 +228,8 @@ namespace CostStandards.Client.Pages.Cost
             {
                 flCosts = await api.GetAllFuelCosts();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var error = ex.Message;
             }
 
             return flCosts;

@@ -266,8 +266,7 @@ namespace CostStandards.Client.Pages.Cost
             }
             catch (Exception ex)
             {
-                var message = ex.Message;
-                Snackbar.Add($"Loading the interchange port costs failed: {message}", Severity.Error);
+                Snackbar.Add($"Loading the interchange port costs failed: {ex.Message}", Severity.Error);
             }
 
             return interchangePortCosts;

@@ -108,7 +108,7 @@ namespace CostStandards.Client.Pages.Cost
                             locationStackBuilder.AddAttribute(35, "AdornmentIcon", Icons.Material.Filled.Search);
                             locationStackBuilder.AddAttribute(36, "AdornmentColor", Color.Secondary);
                             locationStackBuilder.AddAttribute(37, "Margin", Margin.Dense);
-                            locationStackBuilder.AddAttribute(38, "MaxItems", (int?)20);
+                            locationStackBuilder.AddAttribute(38, "MaxItems", 20);
                             locationStackBuilder.AddAttribute(39, "Placeholder", "Location");
                             locationStackBuilder.AddAttribute(40, "SelectValueOnTab", true);
                             locationStackBuilder.AddAttribute(41, "Label", "Search location name");
@@ -243,7 +243,7 @@ namespace CostStandards.Client.Pages.Cost
             // Location cost table
             builder.OpenComponent<MudTable<LocationCost>>(114);
             builder.AddAttribute(115, "SortLabel", "Sort By");
-            builder.AddAttribute(116, "Items", (IEnumerable<LocationCost>)filterLocationCosts);
+            builder.AddAttribute(116, "Items", filterLocationCosts);
             builder.AddAttribute(117, "Hover", true);
             builder.AddAttribute(118, "Elevation", 3);
             builder.AddAttribute(119, "FixedHeader", true);
@@ -624,9 +624,8 @@ namespace CostStandards.Client.Pages.Cost
             {
                 prop.SetValue(selectedModelForEdit, Convert.ToDecimal(value));
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var t = ex.Message;
             }
             StateHasChanged();
         }
@@ -734,8 +733,7 @@ namespace CostStandards.Client.Pages.Cost
             }
             catch (Exception ex)
             {
-                var t = ex.Message;
-                Snackbar.Add($"Loading the location costs failed: {t}", Severity.Error);
+                Snackbar.Add($"Loading the location costs failed: {ex.Message}", Severity.Error);
             }
             return locationCosts;
         }
@@ -761,9 +759,8 @@ namespace CostStandards.Client.Pages.Cost
                 {
                     clickedRecord.Item.showDetails = !clickedRecord.Item.showDetails;
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    var t = ex.Message;
                 }
             }
 
@@ -889,12 +886,12 @@ namespace CostStandards.Client.Pages.Cost
             {
                 if (user.IsInRole("COST_STANDARDS_ADMIN") || user.IsInRole("ADMINISTRATOR"))
                 {
-                    _canUsrEdit = selectedYear == maxYear ? true : false;
+                    _canUsrEdit = selectedYear == maxYear;
                 }
             }
 
             // reset add button
-            isAddDisabled = (missinglocations.Count == 0 || selectedYear != maxYear) ? true : false;
+            isAddDisabled = missinglocations.Count == 0 || selectedYear != maxYear;
 
             cleanUpDisplayGrid();
             // reset filter selections

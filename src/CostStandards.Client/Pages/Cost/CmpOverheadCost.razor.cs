@@ -101,9 +101,8 @@ namespace CostStandards.Client.Pages.Cost
             {
                 overheadCosts = await api.GetAllOverheadCosts();
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                _ = e.Message;
             }
             return overheadCosts;
         }

@@ -395,9 +395,8 @@ namespace CostStandards.Client.Pages.Cost
             }
             catch (Exception ex)
             {
-                var x = ex.Message;
                 _loading = false;
-                Snackbar.Add($"Loading the hold for loading day costs failed: {x}", Severity.Error);
+                Snackbar.Add($"Loading the hold for loading day costs failed: {ex.Message}", Severity.Error);
                 StateHasChanged();
             }
         }
@@ -429,8 +428,7 @@ namespace CostStandards.Client.Pages.Cost
             }
             catch (Exception ex)
             {
-                var y = ex.Message;
-                Snackbar.Add($"Loading the hold for loading day costs failed: {y}", Severity.Error);
+                Snackbar.Add($"Loading the hold for loading day costs failed: {ex.Message}", Severity.Error);
             }
             return poolingDayCost;
         }

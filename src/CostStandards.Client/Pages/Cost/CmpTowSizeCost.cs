@@ -290,9 +290,8 @@ namespace CostStandards.Client.Pages.Cost
             {
                 tsCosts = await api.GetAllTowSizeCosts();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string s = ex.Message;
             }
 
             return tsCosts;

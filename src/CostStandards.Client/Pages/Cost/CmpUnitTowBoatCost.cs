@@ -290,8 +290,7 @@ public class CmpUnitTowBoatCost : ComponentBase
         }
         catch (Exception e)
         {
-            var ex = e.Message;
-            Snackbar.Add($"Loading the unit tow boat costs failed: {ex}", Severity.Error);
+            Snackbar.Add($"Loading the unit tow boat costs failed: {e.Message}", Severity.Error);
         }
 
         return result;

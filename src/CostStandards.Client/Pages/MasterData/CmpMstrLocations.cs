@@ -94,10 +94,10 @@ namespace CostStandards.Client.Pages.MasterData
                         paper.AddAttribute(31, "ChildContent", (RenderFragment)(innerGrid =>
                         {
                             innerGrid.OpenComponent<MudStack>(32);
-                            innerGrid.AddAttribute(33, "Justify", (Justify?)Justify.Center);
+                            innerGrid.AddAttribute(33, "Justify", Justify.Center);
                             innerGrid.AddAttribute(34, "Row", true);
                             innerGrid.AddAttribute(35, "Spacing", 3);
-                            innerGrid.AddAttribute(36, "AlignItems", (AlignItems?)AlignItems.Center);
+                            innerGrid.AddAttribute(36, "AlignItems", AlignItems.Center);
                             innerGrid.AddAttribute(37, "ChildContent", (RenderFragment)(stack =>
                             {
                                 stack.OpenComponent<MudAutocomplete<Location>>(38);
@@ -105,7 +105,7 @@ namespace CostStandards.Client.Pages.MasterData
                                 stack.AddAttribute(40, "AdornmentIcon", Icons.Material.Filled.Search);
                                 stack.AddAttribute(41, "AdornmentColor", Color.Secondary);
                                 stack.AddAttribute(42, "Margin", Margin.Dense);
-                                stack.AddAttribute(43, "MaxItems", (int?)20);
+                                stack.AddAttribute(43, "MaxItems", 20);
                                 stack.AddAttribute(44, "Placeholder", "Location");
                                 stack.AddAttribute(45, "SelectValueOnTab", true);
                                 stack.AddAttribute(46, "Label", "Search Location name");
@@ -332,8 +332,8 @@ namespace CostStandards.Client.Pages.MasterData
                         outer.AddAttribute(190, "ChildContent", (RenderFragment)(paper =>
                         {
                             paper.OpenComponent<MudStack>(191);
-                            paper.AddAttribute(192, "AlignItems", (AlignItems?)AlignItems.End);
-                            paper.AddAttribute(193, "Justify", (Justify?)Justify.FlexEnd);
+                            paper.AddAttribute(192, "AlignItems", AlignItems.End);
+                            paper.AddAttribute(193, "Justify", Justify.FlexEnd);
                             paper.AddAttribute(194, "Row", true);
                             paper.AddAttribute(195, "ChildContent", (RenderFragment)(stack =>
                             {

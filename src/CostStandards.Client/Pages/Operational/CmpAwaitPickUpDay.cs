@@ -211,7 +211,7 @@ public class CmpAwaitPickUpDay : ComponentBase
         builder.AddAttribute(2, "AdornmentIcon", SearchIcon);
         builder.AddAttribute(3, "AdornmentColor", Color.Secondary);
         builder.AddAttribute(4, "Margin", Margin.Dense);
-        builder.AddAttribute(5, "MaxItems", (int?)20);
+        builder.AddAttribute(5, "MaxItems", 20);
         builder.AddAttribute(6, "Placeholder", name);
         builder.AddAttribute(7, "SelectValueOnTab", true);
         builder.AddAttribute(8, "Label", "Search " + name);
@@ -498,8 +498,7 @@ public class CmpAwaitPickUpDay : ComponentBase
         }
         catch (Exception e)
         {
-            var message = e.Message;
-            Snackbar.Add($"Loading the await pickup days failed: {message}", Severity.Error);
+            Snackbar.Add($"Loading the await pickup days failed: {e.Message}", Severity.Error);
         }
 
         return awaitPickupDays;

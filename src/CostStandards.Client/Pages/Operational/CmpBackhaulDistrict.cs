@@ -232,8 +232,7 @@ namespace CostStandards.Client.Pages.Operational
             }
             catch (Exception ex)
             {
-                string mess = ex.Message;
-                Snackbar.Add($"Loading the backhaul districts failed: {mess}", Severity.Error);
+                Snackbar.Add($"Loading the backhaul districts failed: {ex.Message}", Severity.Error);
             }
             return result;
         }

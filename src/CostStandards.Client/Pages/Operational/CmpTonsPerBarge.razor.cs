@@ -58,7 +58,7 @@ namespace CostStandards.Client.Pages.Operational
                 if (user.IsInRole("COST_STANDARDS_ADMIN") ||
                     user.IsInRole("ADMINISTRATOR"))
                 {
-                    _canUsrEdit = selectedYear == maxYear ? true : false;
+                    _canUsrEdit = selectedYear == maxYear;
                 }
             }
 
@@ -241,9 +241,9 @@ namespace CostStandards.Client.Pages.Operational
             {
                 tonsPerBarges = await api.GetAllTonsPerBarges();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var error = ex.Message; // sometime odd errors are triggered in certain browsers but the data will grid display data anyway
+                // sometime odd errors are triggered in certain browsers but the data will grid display data anyway
             }
 
             return tonsPerBarges;
@@ -260,12 +260,12 @@ namespace CostStandards.Client.Pages.Operational
                 if (user.IsInRole("COST_STANDARDS_ADMIN") ||
                     user.IsInRole("ADMINISTRATOR"))
                 {
-                    _canUsrEdit = selectedYear == maxYear ? true : false;
+                    _canUsrEdit = selectedYear == maxYear;
                 }
             }
 
             ClearSelection("Year");
-            isAddDisabled = selectedYear != maxYear ? true : false;
+            isAddDisabled = selectedYear != maxYear;
         }
 
         private void ClearSelection(string selectedValue)

@@ -128,8 +128,8 @@ namespace CostStandards.Client.Pages.Cost.DialogService
                 content.AddAttribute(60, "ChildContent", (RenderFragment)(paper =>
                 {
                     paper.OpenComponent<MudStack>(61);
-                    paper.AddAttribute(62, "Justify", (Justify?)Justify.Center);
-                    paper.AddAttribute(63, "AlignItems", (AlignItems?)AlignItems.Center);
+                    paper.AddAttribute(62, "Justify", Justify.Center);
+                    paper.AddAttribute(63, "AlignItems", AlignItems.Center);
                     paper.AddAttribute(64, "Row", true);
                     paper.AddAttribute(65, "ChildContent", (RenderFragment)(stack =>
                     {

@@ -131,8 +131,8 @@ namespace CostStandards.Client.Pages.Cost.DialogService
                         grid.AddAttribute(61, "ChildContent", (RenderFragment)(item =>
                         {
                             item.OpenComponent<MudStack>(62);
-                            item.AddAttribute(63, "Justify", (Justify?)Justify.Center);
-                            item.AddAttribute(64, "AlignItems", (AlignItems?)AlignItems.Center);
+                            item.AddAttribute(63, "Justify", Justify.Center);
+                            item.AddAttribute(64, "AlignItems", AlignItems.Center);
                             item.AddAttribute(65, "Row", true);
                             item.AddAttribute(66, "ChildContent", (RenderFragment)(stack =>
                             {

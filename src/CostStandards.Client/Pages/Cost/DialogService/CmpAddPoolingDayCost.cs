@@ -206,8 +206,8 @@ namespace CostStandards.Client.Pages.Cost.DialogService
                         grid.AddAttribute(100, "ChildContent", (RenderFragment)(item =>
                         {
                             item.OpenComponent<MudStack>(101);
-                            item.AddAttribute(102, "Justify", (Justify?)Justify.Center);
-                            item.AddAttribute(103, "AlignItems", (AlignItems?)AlignItems.Center);
+                            item.AddAttribute(102, "Justify", Justify.Center);
+                            item.AddAttribute(103, "AlignItems", AlignItems.Center);
                             item.AddAttribute(104, "Row", true);
                             item.AddAttribute(105, "ChildContent", (RenderFragment)(stack =>
                             {

@@ -66,7 +66,7 @@ namespace CostStandards.Client.Pages.Cost.DialogService
                     paper.AddAttribute(9, "AdornmentIcon", SearchIcon);
                     paper.AddAttribute(10, "AdornmentColor", Color.Secondary);
                     paper.AddAttribute(11, "Margin", Margin.Dense);
-                    paper.AddAttribute(12, "MaxItems", (int?)20);
+                    paper.AddAttribute(12, "MaxItems", 20);
                     paper.AddAttribute(13, "Placeholder", "Origin");
                     paper.AddAttribute(14, "SelectValueOnTab", true);
                     paper.AddAttribute(15, "Label", "Origin Location");
@@ -91,7 +91,7 @@ namespace CostStandards.Client.Pages.Cost.DialogService
                     paper.AddAttribute(29, "AdornmentIcon", SearchIcon);
                     paper.AddAttribute(30, "AdornmentColor", Color.Secondary);
                     paper.AddAttribute(31, "Margin", Margin.Dense);
-                    paper.AddAttribute(32, "MaxItems", (int?)20);
+                    paper.AddAttribute(32, "MaxItems", 20);
                     paper.AddAttribute(33, "Placeholder", "Destination");
                     paper.AddAttribute(34, "SelectValueOnTab", true);
                     paper.AddAttribute(35, "Label", "Destination Location");
@@ -116,7 +116,7 @@ namespace CostStandards.Client.Pages.Cost.DialogService
                     paper.AddAttribute(49, "AdornmentIcon", SearchIcon);
                     paper.AddAttribute(50, "AdornmentColor", Color.Secondary);
                     paper.AddAttribute(51, "Margin", Margin.Dense);
-                    paper.AddAttribute(52, "MaxItems", (int?)20);
+                    paper.AddAttribute(52, "MaxItems", 20);
                     paper.AddAttribute(53, "Placeholder", "Commodity");
                     paper.AddAttribute(54, "SelectValueOnTab", true);
                     paper.AddAttribute(55, "Label", "Commodity");
@@ -202,8 +202,8 @@ namespace CostStandards.Client.Pages.Cost.DialogService
                         grid.AddAttribute(109, "ChildContent", (RenderFragment)(item =>
                         {
                             item.OpenComponent<MudStack>(110);
-                            item.AddAttribute(111, "Justify", (Justify?)Justify.Center);
-                            item.AddAttribute(112, "AlignItems", (AlignItems?)AlignItems.Center);
+                            item.AddAttribute(111, "Justify", Justify.Center);
+                            item.AddAttribute(112, "AlignItems", AlignItems.Center);
                             item.AddAttribute(113, "Row", true);
                             item.AddAttribute(114, "ChildContent", (RenderFragment)(stack =>
                             {
