@@ -11,9 +11,9 @@ namespace CostStandards.Client.Pages.Audit
     {
         public CmpAuditAwaitPickupDay() : base("Await Pickup Day Audit", "AwaitPickupDays") { }
 
-        protected override void RenderGrid(RenderTreeBuilder __builder)
+        protected override void RenderGrid(RenderTreeBuilder builder)
         {
-            TypeInference.CreateMudDataGrid_0(__builder, 0, 1, _loading, 2, audits, 3, true, 4, true, 5, true, 6, 3, 7, (RenderFragment)(columns =>
+            TypeInference.CreateMudDataGrid_0(builder, 0, 1, _loading, 2, audits, 3, true, 4, true, 5, true, 6, 3, 7, (RenderFragment)(columns =>
             {
                 TypeInference.CreatePropertyColumn_1(columns, 8, audits, 9, "Audit Date", 10, x => x.auditDate, 11, "MM/dd/yyyy hh:mm tt", 12, true);
                 TypeInference.CreatePropertyColumn_2(columns, 13, audits, 14, "Type", 15, x => x.auditType, 16, true);

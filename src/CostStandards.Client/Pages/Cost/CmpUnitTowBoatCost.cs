@@ -40,157 +40,157 @@ public class CmpUnitTowBoatCost : ComponentBase
     private Guid? newUnitTowBoatCostId;
     private ClaimsPrincipal user = null!;
 
-    protected override void BuildRenderTree(RenderTreeBuilder __builder)
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        __builder.AddMarkupContent(0, "<style>\r\n    .mud-table-root .mud-table-head {\r\n        background-color: #B0BEC5;\r\n    }\r\n</style>\r\n\r\n");
+        builder.AddMarkupContent(0, "<style>\r\n    .mud-table-root .mud-table-head {\r\n        background-color: #B0BEC5;\r\n    }\r\n</style>\r\n\r\n");
 
-        __builder.OpenComponent<PageTitleHeader>(1);
-        __builder.AddAttribute(2, "LeftIcon", Icons.Material.Filled.DirectionsBoatFilled);
-        __builder.AddAttribute(3, "Title", "Unit Tow Boat Cost");
-        __builder.AddAttribute(4, "HasYearSelection", true);
-        __builder.AddAttribute(5, "SelectedYear", selectedYear);
-        __builder.AddAttribute(6, "SelectedYearChanged", EventCallback.Factory.Create<string>(this, (string year) => SelectedYearChange(year)));
-        __builder.AddAttribute(7, "Years", years);
-        __builder.AddAttribute(8, "HasRightIcon", true);
-        __builder.AddAttribute(9, "RightIconTooltipText", "View Unit Tow Boat Audit");
-        __builder.AddAttribute(10, "RightIconHrefValue", "/AuditUnitTowBoat");
-        __builder.AddAttribute(11, "RightIcon", Icons.Material.Outlined.LibraryAddCheck);
-        __builder.CloseComponent();
+        builder.OpenComponent<PageTitleHeader>(1);
+        builder.AddAttribute(2, "LeftIcon", Icons.Material.Filled.DirectionsBoatFilled);
+        builder.AddAttribute(3, "Title", "Unit Tow Boat Cost");
+        builder.AddAttribute(4, "HasYearSelection", true);
+        builder.AddAttribute(5, "SelectedYear", selectedYear);
+        builder.AddAttribute(6, "SelectedYearChanged", EventCallback.Factory.Create<string>(this, (string year) => SelectedYearChange(year)));
+        builder.AddAttribute(7, "Years", years);
+        builder.AddAttribute(8, "HasRightIcon", true);
+        builder.AddAttribute(9, "RightIconTooltipText", "View Unit Tow Boat Audit");
+        builder.AddAttribute(10, "RightIconHrefValue", "/AuditUnitTowBoat");
+        builder.AddAttribute(11, "RightIcon", Icons.Material.Outlined.LibraryAddCheck);
+        builder.CloseComponent();
 
         if (rowToEdit.showSavedSuccess)
         {
-            __builder.OpenComponent<MudAlert>(12);
-            __builder.AddAttribute(13, "Severity", Severity.Success);
-            __builder.AddAttribute(14, "Dense", true);
-            __builder.AddAttribute(15, "ContentAlignment", HorizontalAlignment.Center);
-            __builder.AddAttribute(16, "ChildContent", (RenderFragment)(__builder2 =>
+            builder.OpenComponent<MudAlert>(12);
+            builder.AddAttribute(13, "Severity", Severity.Success);
+            builder.AddAttribute(14, "Dense", true);
+            builder.AddAttribute(15, "ContentAlignment", HorizontalAlignment.Center);
+            builder.AddAttribute(16, "ChildContent", (RenderFragment)(alert =>
             {
-                __builder2.AddContent(17, rowToEdit.boatClassDesc);
-                __builder2.AddMarkupContent(18, " Cost Saved Successfully\r\n    ");
+                alert.AddContent(17, rowToEdit.boatClassDesc);
+                alert.AddMarkupContent(18, " Cost Saved Successfully\r\n    ");
             }));
-            __builder.CloseComponent();
+            builder.CloseComponent();
         }
         else if (rowToEdit.showSavedFailure)
         {
-            __builder.OpenComponent<MudAlert>(19);
-            __builder.AddAttribute(20, "Severity", Severity.Error);
-            __builder.AddAttribute(21, "Dense", true);
-            __builder.AddAttribute(22, "ContentAlignment", HorizontalAlignment.Center);
-            __builder.AddAttribute(23, "ChildContent", (RenderFragment)(__builder2 =>
+            builder.OpenComponent<MudAlert>(19);
+            builder.AddAttribute(20, "Severity", Severity.Error);
+            builder.AddAttribute(21, "Dense", true);
+            builder.AddAttribute(22, "ContentAlignment", HorizontalAlignment.Center);
+            builder.AddAttribute(23, "ChildContent", (RenderFragment)(alert =>
             {
-                __builder2.AddContent(24, rowToEdit.boatClassDesc);
-                __builder2.AddMarkupContent(25, " Cost Save Failed\r\n    ");
+                alert.AddContent(24, rowToEdit.boatClassDesc);
+                alert.AddMarkupContent(25, " Cost Save Failed\r\n    ");
             }));
-            __builder.CloseComponent();
+            builder.CloseComponent();
         }
 
-        __builder.OpenComponent<MudTable<UnitTowBoatCost>>(26);
-        __builder.AddAttribute(27, "SortLabel", "Sort By");
-        __builder.AddAttribute(28, "Items", filteredUnitTowBoatCosts);
-        __builder.AddAttribute(29, "Hover", true);
-        __builder.AddAttribute(30, "Breakpoint", Breakpoint.Sm);
-        __builder.AddAttribute(31, "Elevation", 3);
-        __builder.AddAttribute(32, "ReadOnly", !_canUsrEdit);
-        __builder.AddAttribute(33, "Loading", _loading);
-        __builder.AddAttribute(34, "LoadingProgressColor", Color.Info);
-        __builder.AddAttribute(35, "CanCancelEdit", true);
-        __builder.AddAttribute(36, "CommitEditTooltip", "Commit Edit");
-        __builder.AddAttribute(37, "RowEditCancel", new Action<object>(ResetItemToOriginalValues));
-        __builder.AddAttribute(38, "OnCommitEditClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Save(rowToEdit)));
-        __builder.AddAttribute(39, "RowEditPreview", new Action<object>(BackupItem));
-        __builder.AddAttribute(40, "EditTrigger", TableEditTrigger.EditButton);
-        __builder.AddAttribute(41, "IsEditRowSwitchingBlocked", true);
-        __builder.AddAttribute(42, "Dense", true);
-        __builder.AddAttribute(43, "SelectedItem", rowToEdit);
-        __builder.AddAttribute(44, "SelectedItemChanged", EventCallback.Factory.Create<UnitTowBoatCost>(this, (UnitTowBoatCost __value) => rowToEdit = __value));
-        __builder.AddAttribute(45, "HeaderContent", (RenderFragment)(__builder2 =>
+        builder.OpenComponent<MudTable<UnitTowBoatCost>>(26);
+        builder.AddAttribute(27, "SortLabel", "Sort By");
+        builder.AddAttribute(28, "Items", filteredUnitTowBoatCosts);
+        builder.AddAttribute(29, "Hover", true);
+        builder.AddAttribute(30, "Breakpoint", Breakpoint.Sm);
+        builder.AddAttribute(31, "Elevation", 3);
+        builder.AddAttribute(32, "ReadOnly", !_canUsrEdit);
+        builder.AddAttribute(33, "Loading", _loading);
+        builder.AddAttribute(34, "LoadingProgressColor", Color.Info);
+        builder.AddAttribute(35, "CanCancelEdit", true);
+        builder.AddAttribute(36, "CommitEditTooltip", "Commit Edit");
+        builder.AddAttribute(37, "RowEditCancel", new Action<object>(ResetItemToOriginalValues));
+        builder.AddAttribute(38, "OnCommitEditClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => Save(rowToEdit)));
+        builder.AddAttribute(39, "RowEditPreview", new Action<object>(BackupItem));
+        builder.AddAttribute(40, "EditTrigger", TableEditTrigger.EditButton);
+        builder.AddAttribute(41, "IsEditRowSwitchingBlocked", true);
+        builder.AddAttribute(42, "Dense", true);
+        builder.AddAttribute(43, "SelectedItem", rowToEdit);
+        builder.AddAttribute(44, "SelectedItemChanged", EventCallback.Factory.Create<UnitTowBoatCost>(this, (UnitTowBoatCost value) => rowToEdit = value));
+        builder.AddAttribute(45, "HeaderContent", (RenderFragment)(header =>
         {
-            __builder2.OpenComponent<MudTh>(46);
-            __builder2.AddAttribute(47, "ChildContent", (RenderFragment)(__builder3 =>
+            header.OpenComponent<MudTh>(46);
+            header.AddAttribute(47, "ChildContent", (RenderFragment)(cell =>
             {
-                __builder3.OpenComponent<MudTableSortLabel<UnitTowBoatCost>>(48);
-                __builder3.AddAttribute(49, "SortBy", new Func<UnitTowBoatCost, object>(x => x.boatClassDesc));
-                __builder3.AddAttribute(50, "ChildContent", (RenderFragment)(__builder4 => __builder4.AddContent(51, "Boat Class")));
-                __builder3.CloseComponent();
+                cell.OpenComponent<MudTableSortLabel<UnitTowBoatCost>>(48);
+                cell.AddAttribute(49, "SortBy", new Func<UnitTowBoatCost, object>(x => x.boatClassDesc));
+                cell.AddAttribute(50, "ChildContent", (RenderFragment)(label => label.AddContent(51, "Boat Class")));
+                cell.CloseComponent();
             }));
-            __builder2.CloseComponent();
-            __builder2.AddMarkupContent(52, "\r\n        ");
-            __builder2.OpenComponent<MudTh>(53);
-            __builder2.AddAttribute(54, "ChildContent", (RenderFragment)(__builder3 =>
+            header.CloseComponent();
+            header.AddMarkupContent(52, "\r\n        ");
+            header.OpenComponent<MudTh>(53);
+            header.AddAttribute(54, "ChildContent", (RenderFragment)(cell =>
             {
-                __builder3.OpenComponent<MudTableSortLabel<UnitTowBoatCost>>(55);
-                __builder3.AddAttribute(56, "SortBy", new Func<UnitTowBoatCost, object>(x => x.cost));
-                __builder3.AddAttribute(57, "ChildContent", (RenderFragment)(__builder4 => __builder4.AddContent(58, "Cost")));
-                __builder3.CloseComponent();
+                cell.OpenComponent<MudTableSortLabel<UnitTowBoatCost>>(55);
+                cell.AddAttribute(56, "SortBy", new Func<UnitTowBoatCost, object>(x => x.cost));
+                cell.AddAttribute(57, "ChildContent", (RenderFragment)(label => label.AddContent(58, "Cost")));
+                cell.CloseComponent();
             }));
-            __builder2.CloseComponent();
+            header.CloseComponent();
         }));
-        __builder.AddAttribute(59, "RowTemplate", (RenderFragment<UnitTowBoatCost>)(context => __builder2 =>
+        builder.AddAttribute(59, "RowTemplate", (RenderFragment<UnitTowBoatCost>)(context => row =>
         {
-            __builder2.OpenComponent<MudTd>(60);
-            __builder2.AddAttribute(61, "DataLabel", "Boat Class");
-            __builder2.AddAttribute(62, "ChildContent", (RenderFragment)(__builder3 => __builder3.AddContent(63, context?.boatClassDesc)));
-            __builder2.CloseComponent();
-            __builder2.AddMarkupContent(64, "\r\n            ");
-            __builder2.OpenComponent<MudTd>(65);
-            __builder2.AddAttribute(66, "DataLabel", "Cost");
-            __builder2.AddAttribute(67, "ChildContent", (RenderFragment)(__builder3 => __builder3.AddContent(68, context?.cost?.ToString("C2"))));
-            __builder2.CloseComponent();
+            row.OpenComponent<MudTd>(60);
+            row.AddAttribute(61, "DataLabel", "Boat Class");
+            row.AddAttribute(62, "ChildContent", (RenderFragment)(cell => cell.AddContent(63, context?.boatClassDesc)));
+            row.CloseComponent();
+            row.AddMarkupContent(64, "\r\n            ");
+            row.OpenComponent<MudTd>(65);
+            row.AddAttribute(66, "DataLabel", "Cost");
+            row.AddAttribute(67, "ChildContent", (RenderFragment)(cell => cell.AddContent(68, context?.cost?.ToString("C2"))));
+            row.CloseComponent();
         }));
-        __builder.AddAttribute(69, "RowEditingTemplate", (RenderFragment<UnitTowBoatCost>)(context => __builder2 =>
+        builder.AddAttribute(69, "RowEditingTemplate", (RenderFragment<UnitTowBoatCost>)(context => row =>
         {
-            __builder2.OpenComponent<MudTd>(70);
-            __builder2.AddAttribute(71, "Style", "background:" + Colors.Blue.Lighten5 + ";");
-            __builder2.AddAttribute(72, "DataLabel", "Boat Class");
-            __builder2.AddAttribute(73, "ChildContent", (RenderFragment)(__builder3 =>
+            row.OpenComponent<MudTd>(70);
+            row.AddAttribute(71, "Style", "background:" + Colors.Blue.Lighten5 + ";");
+            row.AddAttribute(72, "DataLabel", "Boat Class");
+            row.AddAttribute(73, "ChildContent", (RenderFragment)(cell =>
             {
-                __builder3.OpenComponent<MudTextField<string>>(74);
-                __builder3.AddAttribute(75, "ReadOnly", true);
-                __builder3.AddAttribute(76, "Disabled", true);
-                __builder3.AddAttribute(77, "Value", context.boatClassDesc);
-                __builder3.AddAttribute(78, "ValueChanged", EventCallback.Factory.Create<string>(this, (string __value) => context.boatClassDesc = __value));
-                __builder3.CloseComponent();
+                cell.OpenComponent<MudTextField<string>>(74);
+                cell.AddAttribute(75, "ReadOnly", true);
+                cell.AddAttribute(76, "Disabled", true);
+                cell.AddAttribute(77, "Value", context.boatClassDesc);
+                cell.AddAttribute(78, "ValueChanged", EventCallback.Factory.Create<string>(this, (string value) => context.boatClassDesc = value));
+                cell.CloseComponent();
             }));
-            __builder2.CloseComponent();
-            __builder2.AddMarkupContent(79, "\r\n            ");
-            __builder2.OpenComponent<MudTd>(80);
-            __builder2.AddAttribute(81, "Style", "background:" + Colors.Blue.Lighten5 + ";");
-            __builder2.AddAttribute(82, "DataLabel", "Cost");
-            __builder2.AddAttribute(83, "ChildContent", (RenderFragment)(__builder3 =>
+            row.CloseComponent();
+            row.AddMarkupContent(79, "\r\n            ");
+            row.OpenComponent<MudTd>(80);
+            row.AddAttribute(81, "Style", "background:" + Colors.Blue.Lighten5 + ";");
+            row.AddAttribute(82, "DataLabel", "Cost");
+            row.AddAttribute(83, "ChildContent", (RenderFragment)(cell =>
             {
-                __builder3.OpenComponent<MudTextField<decimal?>>(84);
-                __builder3.AddAttribute(85, "Value", context.cost);
-                __builder3.AddAttribute(86, "ValueChanged", EventCallback.Factory.Create<decimal?>(this, (decimal? __value) => context.cost = __value));
-                __builder3.CloseComponent();
+                cell.OpenComponent<MudTextField<decimal?>>(84);
+                cell.AddAttribute(85, "Value", context.cost);
+                cell.AddAttribute(86, "ValueChanged", EventCallback.Factory.Create<decimal?>(this, (decimal? value) => context.cost = value));
+                cell.CloseComponent();
             }));
-            __builder2.CloseComponent();
+            row.CloseComponent();
         }));
-        __builder.CloseComponent();
+        builder.CloseComponent();
 
-        __builder.AddMarkupContent(87, "\r\n\r\n");
+        builder.AddMarkupContent(87, "\r\n\r\n");
 
-        __builder.OpenComponent<AuthorizeView>(88);
-        __builder.AddAttribute(89, "Roles", "ADMINISTRATOR,COST_STANDARDS_ADMIN");
-        __builder.AddAttribute(90, "ChildContent", (RenderFragment<AuthenticationState>)(context => __builder2 =>
+        builder.OpenComponent<AuthorizeView>(88);
+        builder.AddAttribute(89, "Roles", "ADMINISTRATOR,COST_STANDARDS_ADMIN");
+        builder.AddAttribute(90, "ChildContent", (RenderFragment<AuthenticationState>)(context => authorized =>
         {
-            __builder2.OpenComponent<MudFab>(91);
-            __builder2.AddAttribute(92, "Disabled", isAddDisabled);
-            __builder2.AddAttribute(93, "Title", "Add New Cost");
-            __builder2.AddAttribute(94, "Style", "position:fixed; bottom:70px;right:20px");
-            __builder2.AddAttribute(95, "Color", Color.Secondary);
-            __builder2.AddAttribute(96, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OpenDialog));
-            __builder2.AddAttribute(97, "StartIcon", Icons.Material.Filled.Add);
-            __builder2.AddAttribute(98, "Size", Size.Small);
-            __builder2.CloseComponent();
+            authorized.OpenComponent<MudFab>(91);
+            authorized.AddAttribute(92, "Disabled", isAddDisabled);
+            authorized.AddAttribute(93, "Title", "Add New Cost");
+            authorized.AddAttribute(94, "Style", "position:fixed; bottom:70px;right:20px");
+            authorized.AddAttribute(95, "Color", Color.Secondary);
+            authorized.AddAttribute(96, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, OpenDialog));
+            authorized.AddAttribute(97, "StartIcon", Icons.Material.Filled.Add);
+            authorized.AddAttribute(98, "Size", Size.Small);
+            authorized.CloseComponent();
         }));
-        __builder.CloseComponent();
+        builder.CloseComponent();
 
         if (!_loading)
         {
-            __builder.OpenComponent<CmpExportData<UnitTowBoatCost>>(99);
-            __builder.AddAttribute(100, "FileName", "Unit Tow Boat Cost");
-            __builder.AddAttribute(101, "Data", filteredUnitTowBoatCosts);
-            __builder.CloseComponent();
+            builder.OpenComponent<CmpExportData<UnitTowBoatCost>>(99);
+            builder.AddAttribute(100, "FileName", "Unit Tow Boat Cost");
+            builder.AddAttribute(101, "Data", filteredUnitTowBoatCosts);
+            builder.CloseComponent();
         }
     }
 
