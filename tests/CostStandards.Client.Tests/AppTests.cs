@@ -15,7 +15,7 @@ using Xunit;
 
 namespace CostStandards.Client.Tests;
 
-public class JobTests
+public class AppTests
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
