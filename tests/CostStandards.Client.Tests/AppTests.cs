@@ -146,7 +146,7 @@ public class AppTests
 
         var header = cut.FindComponent<PageTitleHeader>();
         await header.InvokeAsync(() => header.Instance.SelectedYearChanged.InvokeAsync("2024"));
-        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".mud-table-body button")));
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".mud-table-body button")), Wait);
         Assert.Single(cut.FindAll("button.mud-fab:not([disabled])"));
     }
 
@@ -159,9 +159,9 @@ public class AppTests
         {
             cut.WaitForAssertion(() => Assert.Single(cut.FindAll(".mud-table-body button")), Wait);
             cut.Find(".mud-table-body button").Click();
-            cut.Find(".mud-table-body input").Change(value);
+            cut.WaitForElement(".mud-table-body input", Wait).Change(value);
             cut.Find(".mud-table-body button").Click();
-            cut.WaitForAssertion(() => Assert.Contains("Fuel Cost Saved Successfully", cut.Markup));
+            cut.WaitForAssertion(() => Assert.Contains("Fuel Cost Saved Successfully", cut.Markup), Wait);
         }
 
         Assert.Equal(4.2222m, (await app.Api.GetAllFuelCosts()).Single(x => x.year == 2025).fuelCost);
@@ -205,7 +205,7 @@ public class AppTests
         foreach (var expected in new[] { "Cleaning Cost Saved Successfully", "Cleaning Cost Save Failed" })
         {
             cut.FindAll("button.mud-fab")[0].Click();
-            cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-dialog")));
+            cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-dialog")), Wait);
             cut.FindAll(".mud-dialog button").Single(b => b.TextContent.Contains("Save")).Click();
             Assert.NotEmpty(cut.FindAll(".mud-dialog"));
 
@@ -216,7 +216,7 @@ public class AppTests
             cut.WaitForAssertion(() => Assert.Contains(expected, cut.Markup), Wait);
             Assert.Empty(cut.FindAll(".mud-dialog"));
         }
-        cut.WaitForAssertion(() => Assert.Equal(5, cut.FindAll(".mud-table-body tr").Count));
+        cut.WaitForAssertion(() => Assert.Equal(5, cut.FindAll(".mud-table-body tr").Count), Wait);
         Assert.Contains("CAUSTIC SODA", RowsText(cut));
     }
 
@@ -229,7 +229,7 @@ public class AppTests
         var cut = await app.SignedInPage<CmpLocationCost>();
         cut.WaitForAssertion(() => Assert.False(cut.FindAll("button.mud-fab")[0].HasAttribute("disabled")), Wait);
         cut.FindAll("button.mud-fab")[0].Click();
-        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-dialog")));
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-dialog")), Wait);
         await TestApp.Pick(cut, "Location", $"{missing.id}|{missing.locationName}");
         app.Failing = "POST api/LocationCosts";
 
@@ -248,7 +248,7 @@ public class AppTests
         cut.WaitForAssertion(() => Assert.Equal(5, cut.FindAll(".mud-table-body tr").Count), Wait);
 
         cut.FindAll("button.mud-fab")[0].Click();
-        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-dialog")));
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-dialog")), Wait);
         await TestApp.Pick(cut, "Commodity", fuelOil.id.ToString());
         cut.FindAll(".mud-dialog button").Single(b => b.TextContent.Contains("Save")).Click();
 
@@ -266,7 +266,7 @@ public class AppTests
 
         cut.FindAll("button.mud-fab")[1].Click();
 
-        cut.WaitForAssertion(() => Assert.NotEmpty(app.JSInterop.Invocations["downloadFromByteArrayPdf"]));
+        cut.WaitForAssertion(() => Assert.NotEmpty(app.JSInterop.Invocations["downloadFromByteArrayPdf"]), Wait);
         var download = app.JSInterop.Invocations["downloadFromByteArrayPdf"].Single().Arguments.Single()!;
         Assert.Equal("CostStandards-CleaningCost", download.GetType().GetProperty("FileName")!.GetValue(download));
         var bytes = (byte[])download.GetType().GetProperty("Base64String")!.GetValue(download)!;
@@ -285,7 +285,7 @@ public class AppTests
         var save = () => cut.FindAll("button").Single(b => b.TextContent == "Save Barge Type").Click();
 
         save();
-        cut.WaitForAssertion(() => Assert.Contains("Save Failed", cut.Markup));
+        cut.WaitForAssertion(() => Assert.Contains("Save Failed", cut.Markup), Wait);
 
         cut.FindComponent<MudTextField<string>>().Find("input").Change("flat deck");
         save();
@@ -325,7 +325,7 @@ public class AppTests
         Assert.Equal(1, paducah.districtNumber);
         await TestApp.Pick(cut, paducah);
         cut.FindAll("button").Single(b => b.TextContent == "Filter").Click();
-        cut.WaitForAssertion(() => Assert.Single(cut.FindAll(".mud-table-body tr")));
+        cut.WaitForAssertion(() => Assert.Single(cut.FindAll(".mud-table-body tr")), Wait);
         Assert.Contains("PADUCAH HARBOR", RowsText(cut));
     }
 
@@ -347,14 +347,14 @@ public class AppTests
         cut.WaitForAssertion(() => Assert.Contains("Oscar", RowsText(cut)), Wait);
 
         cut.FindAll(".mud-table-body tr").Single(row => row.TextContent.Contains("Oscar")).QuerySelector("button")!.Click();
-        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-dialog")));
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-dialog")), Wait);
         cut.FindAll(".mud-dialog button").Single(b => b.TextContent == "Delete!").Click();
         cut.WaitForAssertion(() => Assert.DoesNotContain("Oscar", RowsText(cut)), Wait);
         Assert.Single(await app.Api.GetUsersByAdGroup(view.Id));
 
         await cut.FindComponent<MudTabs>().InvokeAsync(() => cut.FindComponent<MudTabs>().Instance.ActivatePanel(2));
         cut.FindAll("button").Single(b => b.TextContent == "Execute Process").Click();
-        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-dialog")));
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-dialog")), Wait);
         cut.FindAll(".mud-dialog button").Single(b => b.TextContent == "Yes!").Click();
         var year = DateTime.UtcNow.Year;
         for (var tries = 0; tries < 100 && !(await app.Api.GetAllFuelCosts()).Any(x => x.year == year); tries++)

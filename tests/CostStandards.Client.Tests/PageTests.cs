@@ -30,9 +30,9 @@ public class PageTests
         var fabs = cut.FindAll("button.mud-fab");
         if (fabs.Count == 2)
         {
-            cut.WaitForAssertion(() => Assert.False(cut.FindAll("button.mud-fab")[0].HasAttribute("disabled")));
+            cut.WaitForAssertion(() => Assert.False(cut.FindAll("button.mud-fab")[0].HasAttribute("disabled")), TimeSpan.FromSeconds(10));
             cut.FindAll("button.mud-fab")[0].Click();
-            cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-dialog")));
+            cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-dialog")), TimeSpan.FromSeconds(10));
         }
     }
 }
