@@ -108,6 +108,7 @@ namespace CostStandards.Client.Pages.Cost
             }
             catch (Exception)
             {
+                prop.SetValue(selectedModelForEdit, null);
             }
             StateHasChanged();
         }
@@ -127,7 +128,7 @@ namespace CostStandards.Client.Pages.Cost
             selectedModelForEdit.showEdit = false;
             selectedModelForEdit.showDetails = true;
 
-            elementBeforeEdit = selectedModelForEdit;
+            if (saved) elementBeforeEdit = selectedModelForEdit;
 
             isAddDisabled = false;
             StateHasChanged();

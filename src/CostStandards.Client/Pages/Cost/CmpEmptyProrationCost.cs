@@ -358,6 +358,7 @@ namespace CostStandards.Client.Pages.Cost
             }
             catch (Exception)
             {
+                prop!.SetValue(selectedModelForEdit, null);
             }
             StateHasChanged();
         }
@@ -373,7 +374,7 @@ namespace CostStandards.Client.Pages.Cost
             selectedModelForEdit.showSavedSuccess = success;
             selectedModelForEdit!.showEdit = false;
             selectedModelForEdit!.showDetails = true;
-            elementBeforeEdit = selectedModelForEdit;
+            if (success) elementBeforeEdit = selectedModelForEdit;
             StateHasChanged();
         }
         private async void InitializeVars()

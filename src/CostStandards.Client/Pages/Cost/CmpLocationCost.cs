@@ -626,6 +626,7 @@ namespace CostStandards.Client.Pages.Cost
             }
             catch (Exception)
             {
+                prop.SetValue(selectedModelForEdit, null);
             }
             StateHasChanged();
         }
@@ -646,7 +647,7 @@ namespace CostStandards.Client.Pages.Cost
             selectedModelForEdit.showDetails = true;
             var c = locationCosts?.FirstOrDefault(x => x.id == selectedModelForEdit.id);
             var a = selectedModelForEdit;
-            elementBeforeEdit = selectedModelForEdit;
+            if (success) elementBeforeEdit = selectedModelForEdit;
             isAddDisabled = false;
             StateHasChanged();
         }
