@@ -35,6 +35,7 @@ namespace CostStandards.Client.Pages.Cost
         [Inject] private IDialogService DialogService { get; set; }
         [Inject] private UserState State { get; set; }
         [Inject] private ApiManagerService api { get; set; }
+        [Inject] private ISnackbar Snackbar { get; set; }
         [Inject] private Microsoft.JSInterop.IJSRuntime JSRuntime { get; set; }
 
         private List<BargeTypeCost> bgTypeCost = new List<BargeTypeCost>();
@@ -222,8 +223,9 @@ namespace CostStandards.Client.Pages.Cost
 
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Snackbar.Add($"Loading the barge type costs failed: {ex.Message}", Severity.Error);
             }
 
             return bargeTypeCost;

@@ -23,6 +23,8 @@ namespace CostStandards.Client.Pages.Cost
 
         [Inject] private ApiManagerService api { get; set; }
 
+        [Inject] private ISnackbar Snackbar { get; set; }
+
         private List<FuelCost> allFuelCosts = new();
         private FuelCost? elementBeforeEdit;
 
@@ -228,8 +230,9 @@ namespace CostStandards.Client.Pages.Cost
             {
                 flCosts = await api.GetAllFuelCosts();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Snackbar.Add($"Loading the fuel costs failed: {ex.Message}", Severity.Error);
             }
 
             return flCosts;

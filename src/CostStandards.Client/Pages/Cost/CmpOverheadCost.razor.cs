@@ -19,6 +19,7 @@ namespace CostStandards.Client.Pages.Cost
     {
         [Inject] UserState State { get; set; }
         [Inject] private ApiManagerService api { get; set; }
+        [Inject] private ISnackbar Snackbar { get; set; }
         [CascadingParameter] private Task<AuthenticationState> authenticationState { get; set; }
         private List<OverheadCost> allOverheadCosts = new List<OverheadCost>();
         private List<OverheadCost> filteredOverheadCosts = new List<OverheadCost>();
@@ -101,8 +102,9 @@ namespace CostStandards.Client.Pages.Cost
             {
                 overheadCosts = await api.GetAllOverheadCosts();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Snackbar.Add($"Loading the overhead costs failed: {ex.Message}", Severity.Error);
             }
             return overheadCosts;
         }

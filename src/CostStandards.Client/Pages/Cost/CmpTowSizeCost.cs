@@ -23,6 +23,7 @@ namespace CostStandards.Client.Pages.Cost
         [CascadingParameter] private Task<AuthenticationState> authenticationState { get; set; }
         [Inject] private UserState State { get; set; }
         [Inject] private ApiManagerService api { get; set; }
+        [Inject] private ISnackbar Snackbar { get; set; }
 
         private List<TowSizeCost> allTowSizeCosts = new List<TowSizeCost>();
         private List<TowSizeCost> filteredTowSizeCosts = new List<TowSizeCost>();
@@ -290,8 +291,9 @@ namespace CostStandards.Client.Pages.Cost
             {
                 tsCosts = await api.GetAllTowSizeCosts();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Snackbar.Add($"Loading the tow size costs failed: {ex.Message}", Severity.Error);
             }
 
             return tsCosts;
