@@ -84,6 +84,10 @@ namespace CostStandards.Client.Pages.Cost.DialogService
                 }
                 MudDialog.Close(DialogResult.Ok(awaitPickupDayDetails.id));
             }
+            catch (HttpRequestException)
+            {
+                MudDialog.Close(DialogResult.Ok(Guid.Empty));
+            }
             catch (Exception)
             {
             }

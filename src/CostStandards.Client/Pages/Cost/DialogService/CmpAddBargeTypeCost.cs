@@ -228,6 +228,10 @@ namespace CostStandards.Client.Pages.Cost.DialogService
                 }
                 MudDialog.Close(DialogResult.Ok(objBgType.id));
             }
+            catch (HttpRequestException)
+            {
+                MudDialog.Close(DialogResult.Ok(Guid.Empty));
+            }
             catch (Exception)
             {
                 

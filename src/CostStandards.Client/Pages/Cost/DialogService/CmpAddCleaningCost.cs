@@ -181,6 +181,10 @@ namespace CostStandards.Client.Pages.Cost.DialogService
                 }
                 MudDialog.Close(DialogResult.Ok(cost.id));
             }
+            catch (HttpRequestException)
+            {
+                MudDialog.Close(DialogResult.Ok(Guid.Empty));
+            }
             catch (Exception)
             {
             }

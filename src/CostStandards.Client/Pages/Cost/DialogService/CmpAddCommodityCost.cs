@@ -189,6 +189,10 @@ namespace CostStandards.Client.Pages.Cost.DialogService
 
                 MudDialog.Close(DialogResult.Ok(commodityModel.id));
             }
+            catch (HttpRequestException)
+            {
+                MudDialog.Close(DialogResult.Ok(Guid.Empty));
+            }
             catch (Exception)
             {
             }

@@ -272,6 +272,10 @@ namespace CostStandards.Client.Pages.Cost.DialogService
                 }
                 MudDialog.Close(DialogResult.Ok(PoolingDayCosts.id));
             }
+            catch (HttpRequestException)
+            {
+                MudDialog.Close(DialogResult.Ok(Guid.Empty));
+            }
             catch (Exception)
             {
             }

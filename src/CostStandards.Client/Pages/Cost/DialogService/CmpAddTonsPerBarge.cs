@@ -291,6 +291,10 @@ namespace CostStandards.Client.Pages.Cost.DialogService
 
                 MudDialog.Close(DialogResult.Ok<Guid>(result.id));
             }
+            catch (HttpRequestException)
+            {
+                MudDialog.Close(DialogResult.Ok<Guid>(Guid.Empty));
+            }
             catch(Exception) { }
         }
 

@@ -58,6 +58,10 @@ namespace CostStandards.Client.Pages.Cost.DialogService
 
                     MudDialog.Close(DialogResult.Ok(record.id));
                 }
+                catch (HttpRequestException)
+                {
+                    MudDialog.Close(DialogResult.Ok(Guid.Empty));
+                }
                 catch (Exception)
                 {
 
