@@ -1,5 +1,8 @@
+using System.Net.Http.Json;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using Bunit;
+using CostStandards.Client.Models.MasterData;
 using CostStandards.Client.Pages;
 using CostStandards.Client.Pages.Audit;
 using CostStandards.Client.Pages.Cost;
@@ -105,6 +108,10 @@ public class AppTests
     [InlineData(typeof(CmpPoolingDayCost), "GET api/PoolingDayCosts")]
     [InlineData(typeof(CmpPoolingDayCost), "GET api/BargeTypes")]
     [InlineData(typeof(CmpLocationCost), "GET api/LocationCosts")]
+    [InlineData(typeof(CmpFuelCost), "GET api/FuelCosts")]
+    [InlineData(typeof(CmpOverheadCost), "GET api/OverheadCosts")]
+    [InlineData(typeof(CmpBargeTypeCost), "GET api/BargeTypeCosts")]
+    [InlineData(typeof(CmpTowSizeCost), "GET api/TowSizeCosts")]
     public async Task ALoadThatFailsSaysSoAndStopsLoading(Type page, string failing)
     {
         await using var app = new TestApp { Failing = failing };
@@ -175,22 +182,55 @@ public class AppTests
         Assert.All(rows, row => Assert.Contains(TestApp.Editor, row));
     }
 
+    /// <summary>Opens the page signed in and clicks its first row's Edit button.</summary>
+    private static async Task<IRenderedComponent<Bunit.Rendering.ContainerFragment>> EditFirstRow(TestApp app, Type page)
+    {
+        await app.LoadUser();
+        var cut = app.RenderWithProviders(page);
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-table-body tr")), Wait);
+        cut.Find(".mud-table-body tr").Click();
+        cut.WaitForAssertion(() => cut.Find(".mud-table-body button").Click(), Wait);
+        return cut;
+    }
+
     [Theory]
     [InlineData(typeof(CmpLocationCost), "POST api/LocationCosts")]
     [InlineData(typeof(CmpEmptyProrationCost), "POST api/EmptyProrationCosts")]
     public async Task ASaveThatCannotBeSentReachesTheRenderer(Type page, string failing)
     {
         await using var app = new TestApp("COST_STANDARDS_ADMIN", TestApp.Editor);
-        await app.LoadUser();
-        var cut = app.RenderWithProviders(page);
-        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-table-body tr")), Wait);
-        cut.Find(".mud-table-body tr").Click();
-        cut.WaitForAssertion(() => cut.Find(".mud-table-body button").Click(), Wait);
+        var cut = await EditFirstRow(app, page);
         app.Failing = failing;
 
         var save = cut.FindAll("button").Single(b => b.TextContent.Trim() == "Save");
 
         await Assert.ThrowsAsync<HttpRequestException>(() => save.ClickAsync(new()));
+    }
+
+    [Theory]
+    [InlineData(typeof(CmpEmptyProrationCost), "api/EmptyProrationCosts", "totalCostJOHUp")]
+    [InlineData(typeof(CmpBargeTypeCost), "api/BargeTypeCosts", "totalBargeCost")]
+    [InlineData(typeof(CmpLocationCost), "api/LocationCosts", "totalPort")]
+    public async Task ARefusedSaveKeepsTheOriginalValuesAndAClearedFieldIsSavedEmpty(Type page, string table, string field)
+    {
+        await using var app = new TestApp("COST_STANDARDS_ADMIN", TestApp.Editor);
+        var cut = await EditFirstRow(app, page);
+        var original = cut.WaitForElement(".mud-table-body input", Wait).GetAttribute("value");
+        var save = () => cut.FindAll("button").Single(b => b.TextContent.Trim() == "Save").Click();
+
+        cut.Find(".mud-table-body input").Input("9.9999");
+        app.Refused = "POST " + table;
+        save();
+        cut.WaitForAssertion(() => Assert.Contains("Save Failed", cut.Markup), Wait);
+        cut.Find(".mud-table-body button").Click();
+        cut.WaitForAssertion(() => Assert.Equal(original, cut.Find(".mud-table-body input").GetAttribute("value")), Wait);
+
+        cut.Find(".mud-table-body input").Input("");
+        app.Refused = null;
+        save();
+        cut.WaitForAssertion(() => Assert.Contains("Saved Successfully", cut.Markup), Wait);
+        var rows = await app.Services.GetRequiredService<HttpClient>().GetFromJsonAsync<List<JsonObject>>(table);
+        Assert.Single(rows!, row => row![field] == null);
     }
 
     [Fact]
@@ -236,6 +276,47 @@ public class AppTests
         cut.FindAll(".mud-dialog button").Single(b => b.TextContent.Contains("Save")).Click();
 
         cut.WaitForAssertion(() => Assert.Contains("New Location Cost Save Failed", cut.Markup), Wait);
+        Assert.Empty(cut.FindAll(".mud-dialog"));
+    }
+
+    [Theory]
+    [InlineData(typeof(CmpBargeTypeCost), "POST api/BargeTypeCosts")]
+    [InlineData(typeof(CmpCommodityCost), "POST api/CommodityCosts")]
+    [InlineData(typeof(CmpPoolingDayCost), "POST api/PoolingDayCosts")]
+    [InlineData(typeof(CmpUnitTowBoatCost), "POST api/UnitTowBoatCosts")]
+    [InlineData(typeof(CmpCleaningCost), "POST api/CleaningCosts")]
+    [InlineData(typeof(CmpAwaitPickUpDay), "POST api/AwaitPickupDays")]
+    [InlineData(typeof(CmpTonsPerBarge), "POST api/TonsPerBarges")]
+    public async Task ANewRowThatCannotBeSentSaysSaveFailed(Type page, string failing)
+    {
+        await using var app = new TestApp();
+        var locations = await app.Api.GetLocations();
+        var commodity = (await app.Api.GetCommodities())[0];
+        var bargeType = (await app.Api.GetBargeTypes())[0].id.ToString();
+        var picks = new Dictionary<string, string>
+        {
+            ["Barge Type"] = bargeType, ["Barge"] = bargeType, ["Commodity"] = commodity.id.ToString(), ["River"] = (await app.Api.GetAllRivers())[0].waterwayGuid.ToString(),
+        };
+        await app.LoadUser();
+        var cut = app.RenderWithProviders(page);
+        cut.WaitForAssertion(() => Assert.False(cut.FindAll("button.mud-fab")[0].HasAttribute("disabled")), Wait);
+        cut.FindAll("button.mud-fab")[0].Click();
+        cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".mud-dialog")), Wait);
+        var dialog = cut.FindComponent<MudDialogInstance>();
+        foreach (var select in dialog.FindComponents<MudSelect<string>>())
+            await select.InvokeAsync(() => select.Instance.SelectOption((object)picks[select.Instance.Label]));
+        var places = dialog.FindComponents<MudAutocomplete<Location>>();
+        for (var i = 0; i < places.Count; i++)
+            await places[i].InvokeAsync(() => places[i].Instance.SelectOptionAsync(locations[i]));
+        foreach (var input in dialog.FindComponents<MudAutocomplete<Commodity>>())
+            await input.InvokeAsync(() => input.Instance.SelectOptionAsync(commodity));
+        foreach (var text in dialog.FindComponents<MudTextField<string>>().Where(x => x.Instance.Required))
+            text.Find("input").Change("NEW");
+        app.Failing = failing;
+
+        cut.FindAll(".mud-dialog button").Single(b => b.TextContent.Contains("Save")).Click();
+
+        cut.WaitForAssertion(() => Assert.Contains("Save Failed", cut.Markup), Wait);
         Assert.Empty(cut.FindAll(".mud-dialog"));
     }
 

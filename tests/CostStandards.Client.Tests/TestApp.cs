@@ -1,3 +1,4 @@
+using System.Net;
 using System.Security.Claims;
 using Bunit;
 using Bunit.Rendering;
@@ -41,12 +42,18 @@ public sealed class TestApp : BunitContext
     /// <summary>The request, as "METHOD path", that fails as it does when the server can't be reached.</summary>
     public string Failing { get; set; }
 
+    /// <summary>The request, as "METHOD path", that the server answers with an error.</summary>
+    public string Refused { get; set; }
+
     private sealed class FailingRequests(TestApp app) : DelegatingHandler
     {
-        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
-            $"{request.Method} {request.RequestUri!.AbsolutePath.TrimStart('/')}" == app.Failing
-                ? Task.FromException<HttpResponseMessage>(new HttpRequestException("The server can't be reached"))
-                : base.SendAsync(request, cancellationToken);
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            var name = $"{request.Method} {request.RequestUri!.AbsolutePath.TrimStart('/')}";
+            if (name == app.Failing)
+                return Task.FromException<HttpResponseMessage>(new HttpRequestException("The server can't be reached"));
+            return name == app.Refused ? Task.FromResult(new HttpResponseMessage(HttpStatusCode.InternalServerError)) : base.SendAsync(request, cancellationToken);
+        }
     }
 
     public ApiManagerService Api => Services.GetRequiredService<ApiManagerService>();
